@@ -1,0 +1,402 @@
+using System;
+using System.Text;
+
+namespace Hanzen
+{
+	class Program
+	{
+		/// <summary>
+		/// True only when the text after the last period is exactly "csv" or "CSV"; mixed case such
+		/// as "Csv" does not match, and a name with no period is never treated as CSV.
+		/// </summary>
+		static bool extensionEqualsCSV(string name)
+		{
+			bool equal = false;
+			int period   = name.LastIndexOf( "." );
+			if( period >= 0 ) {
+				period++;
+				string Extension = name.Substring( period );
+				if( "csv".CompareTo( Extension ) == 0 ) {
+					equal = true;
+				} else if( "CSV".CompareTo( Extension ) == 0 ) {
+					equal = true;
+				}
+			}
+			return equal;
+		}
+
+		/// <summary>
+		/// Turns the option text after a switch into a single separator character, starting at
+		/// index q. An out-of-range q gives a comma.
+		/// </summary>
+		static char punctuation(string s, int q)
+		{
+			char separator;
+			char quote = ',';
+			int mask;
+			int size = s.Length;
+
+			if( q < 0 ) {
+				return ',';
+			} else if( q < s.Length ) {
+				separator = s[ q ];
+			} else {
+				return ',';
+			}
+
+			// A backslash selects a named separator by the letter after it. An unknown letter
+			// falls back to a comma, and a trailing lone backslash reads past the end of the
+			// string and throws.
+			if( separator == '\\' ) {
+				q++;
+				separator = s[ q ];
+				switch( separator ) {
+				case 'A':
+				case 'Í':
+					return '<';
+				case 'l':
+					return '|';
+				case 's':
+					return ' ';
+				case 't':
+					return '\t';
+				case 'v':
+					return '>';
+				// "\x" takes exactly three characters starting at the 'x', e.g. "x09" is looked up
+				// in the code list and gives 9, a tab.
+				case 'x':
+					string h = s.Substring( q, 3 );
+					mask  = 0xffff & hexadecimal_to_integer( h );
+					quote = (char)mask;
+					return quote;
+				}
+				return ',';
+			}
+
+			// Any other character is replaced by its position in this string, so the separator
+			// becomes the character whose code is that index. A character not in the string gives
+			// -1, masked to 0xFFFF.
+			string value = "" // 0        1         2         3         4         5         6         7         8         9
+            //   1234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789
+                + "                                 !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_`abcdefghijklmnopqrstuvwxyz{|}~);"
+                + "                                  ｡｢｣､･ｦｧｨｩｪｫｬｭｮｯｰｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙﾚﾛﾜﾝﾞﾟ";
+			mask  = 0xffff & value.IndexOf( separator );
+			quote = (char)mask;
+			return quote; // integer to character
+		}
+
+		/// <summary>
+		/// Returns the code list index of s divided by 3, so "x41" at index 195 gives 65. Only a
+		/// three-character "xHH" token aligns with the 3-character entries. A string not in the
+		/// list gives -1 / 3 = 0.
+		/// </summary>
+		private static int hexadecimal_to_integer(string s)
+		{
+            //      10        20        30        40        50        60        70        80        90       100       110
+			//  7890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789012345 --- index
+			//  x00x01x02x03x04x05x06x07x08x09x0Ax0Bx0Cx0Dx0Ex0Fx10x11x12x13x14x15x16x17x18x19x1Ax1Bx1Cx1Dx1Ex1Fx20x21x22 --- C0 control
+			//  x23x24x25x26x27x28x29x2Ax2Bx2Cx2Dx2Ex2Fx30x31x32x33x34x35x36x37x38x39x3Ax3Bx3Cx3Dx3Ex3Fx40x41x42x43x44x45x46 !"#$%&'()*+,-./0123456789:;<=>?@ABCDEFG
+			//  x47x48x49x4Ax4Bx4Cx4Dx4Ex4Fx50x51x52x53x54x55x56x57x58x59x5Ax5Bx5Cx5Dx5Ex5Fx60x61x62x63x64x65x66x67x68x69x6A HIJKLMNOPQRSTUVWXYZ[/]^_`abcdefghij
+			//  x6Bx6Cx6Dx6Ex6Fx70x71x72x73x74x75x76x77x78x79x7Ax7Bx7Cx7Dx7Ex7Fx80x81x82x83x84x85x86x87x88x89x8Ax8Bx8Cx8D klmnopqrstuvwxyz{|}~ DEL C1 control
+			//  x8Ex8Fx90x91x92x93x94x95x96x97x98x99x9Ax9Bx9Cx9Dx9Ex9FxA0xA1xA2xA3xA4xA5xA6xA7xA8xA9xAAxABxACxADxAExAFxB0x ﾡ｢｣､･ｦｧｨｩｪｫｬｭｮｯｰｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆ Shift-JIS 1st byte
+			//  xB1xB2xB3xB4xB5xB6xB7xB8xB9xBAxBBxBCxBDxBExBFxC0xC1xC2xC3xC4xC5xC6xC7xC8xC9xCAxCBxCCxCDxCExCFxD0xD1xD2xD3 ﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙﾚﾛﾜﾝﾞﾟ Shift-JIS 1st byte
+			//  xD4xD5xD6xD7xD8xD9xDAxDBxDCxDDxDExDFxE0xE1xE2xE3xE4xE5xE6xE7xE8xE9xEAxEBxECxEDxEExEFxF0xF1xF2xF3xF4xF5xF6 Shift-JIS 1st byte
+			//  xF7xF8xF9xFAxFBxFCxFDxFExFF
+			//     0        10        20        30        40        50        60        70        80        90       100       110       120       130       140       150       160       170       180 FULL NAME: C1 Controls and Latin-1 Supplement
+			string code_list = "x00x01x02x03x04x05x06x07x08x09x0Ax0Bx0Cx0Dx0Ex0Fx10x11x12x13x14x15x16x17x18x19x1Ax1Bx1Cx1Dx1Ex1Fx20x21x22x23x24x25x26x27x28x29x2Ax2Bx2Cx2Dx2Ex2Fx30x31x32x33x34x35x36x37x38x39x3Ax3Bx3Cx3Dx3Ex3Fx40x41x42x43x44x45x46x47x48x49x4Ax4Bx4Cx4Dx4Ex4Fx50x51x52x53x54x55x56x57x58x59x5Ax5Bx5Cx5Dx5Ex5Fx60x61x62x63x64x65x66x67x68x69x6Ax6Bx6Cx6Dx6Ex6Fx70x71x72x73x74x75x76x77x78x79x7Ax7Bx7Cx7Dx7Ex7Fx80x81x82x83x84x85x86x87x88x89x8Ax8Bx8Cx8Dx8Ex8Fx90x91x92x93x94x95x96x97x98x99x9Ax9Bx9Cx9Dx9Ex9FxA0xA1xA2xA3xA4xA5xA6xA7xA8xA9xAAxABxACxADxAExAFxB0xB1xB2xB3xB4xB5xB6xB7xB8xB9xBAxBBxBCxBDxBExBFxC0xC1xC2xC3xC4xC5xC6xC7xC8xC9xCAxCBxCCxCDxCExCFxD0xD1xD2xD3xD4xD5xD6xD7xD8xD9xDAxDBxDCxDDxDExDFxE0xE1xE2xE3xE4xE5xE6xE7xE8xE9xEAxEBxECxEDxEExEFxF0xF1xF2xF3xF4xF5xF6xF7xF8xF9xFAxFBxFCxFDxFExFF";
+			int point   = code_list.IndexOf( s );
+			int pitch   = point / 3;
+			return pitch;
+		}
+
+		/// <summary>
+		/// Settings load from hanzense.txt first, then command-line switches override them in the
+		/// order they appear.
+		/// </summary>
+		static void Main(string[] args)
+		{
+			bool program_name   = true;
+			bool check_extension = true;
+			bool detail_guide   = true;
+			bool ascendant_mode = true;
+			bool combining_character = true;
+			bool parse_mode     = false;
+			bool result         = false;
+			bool recovery       = false;
+			bool remove_all     = false;
+			bool fast_texts     = false;
+			bool csv_extension  = false;
+			bool insert_break   = false;
+			bool edit_both      = false;
+			char bound          = '\0';
+			char line_feed      = ',';
+			Encoding enc0       = Encoding.GetEncoding( "euc-jp" );
+			Encoding enc1       = Encoding.GetEncoding( 932 );
+			Encoding enc        = enc1;
+			Encoding utf        = Encoding.UTF8;
+			Guide g             = new Guide();
+
+			int function_code   =  5;
+			int edited_field    =  1;
+			int service_status  =  0;
+			int pipe_height     = 3 * 1024;
+
+			string binary_name  = "Hankaku~Zenkaku_katakana.bin";
+			string file_name    = "";
+			string output_text  = "Hanzen.txt";
+
+			AcquireFromText dr = new AcquireFromText( "hanzense.txt", file_name, output_text, binary_name, edited_field, bound, line_feed, ascendant_mode, check_extension, combining_character, remove_all, fast_texts, edit_both );
+			dr.acquiring();
+			file_name       = dr.fileName();
+			output_text     = dr.newName();
+			binary_name     = dr.binaryName();
+			edited_field    = dr.editedFieldNumber();
+			line_feed       = dr.separated();
+			ascendant_mode  = dr.carriageReturn();
+			check_extension = dr.checkExtension();
+			combining_character = dr.combiningCharacter();
+			remove_all           = dr.noRemoving();
+			fast_texts           = dr.noSearching();
+			edit_both            = dr.whichTable();
+			bound                = dr.inserted();
+			// A non-NUL inserted character from the settings file turns on break insertion, even
+			// with no -b or -m switch.
+			if( bound == '\0' ) {
+				insert_break     = false;
+			} else {
+				insert_break     = true;
+			}
+
+			foreach( string word in args ) {
+				switch( word ) {
+				case "-t":
+					result = true;
+					continue;
+				case "-a":
+					recovery = true;
+					continue;
+				case "-CRLF":
+					ascendant_mode = true;
+					continue;
+				case "-x-":
+					check_extension = false;
+					continue;
+				case "-L-":
+					ascendant_mode = true;
+					continue;
+				case "-y":
+					remove_all = true;
+					continue;
+				case "-d":
+					fast_texts = true;
+					continue;
+				case "-u":
+					enc = enc0;
+					continue;
+				// The version and help switches exit at once, so switches after them are never
+				// read.
+				case "--help":
+					service_status = g.versionGuide( 1.03, true, detail_guide );
+					Environment.Exit( service_status );
+					continue;
+				case "-L":
+					ascendant_mode = false;
+					continue;
+				case "-LF":
+					ascendant_mode = false;
+					continue;
+				// -m also swaps the separator to a carriage return and the inserted character to a
+				// line feed.
+				case "-m":
+					bound       = '\n';
+					insert_break     = true;
+					line_feed   = '\r';
+					continue;
+				case "-c-":
+					combining_character = false;
+					function_code = 6;
+					continue;
+				case "-q":
+					parse_mode  = true;
+					continue;
+				case "-w":
+					edit_both    = true;
+					continue;
+				case "-U":
+					detail_guide = false;
+					continue;
+				case "-8":
+					enc = utf;
+					continue;
+				case "-VC":
+					service_status = g.versionGuide( 1.03, true, detail_guide );
+					Environment.Exit( service_status );
+					continue;
+				case "-V":
+					service_status = g.versionGuide( 1.03, false, detail_guide );
+					Environment.Exit( service_status );
+					continue;
+				}
+
+				// These prefix checks run only for words that matched no exact case above, so "-b"
+				// followed by text is parsed by punctuation from index 2.
+				if( word.IndexOf( "-b" ) == 0 ) {
+					bound       = punctuation( word, 2 );
+					insert_break     = true;
+					continue;
+				}
+
+				// A malformed -f number resets the buffer height to 3 KB and then falls through to
+				// the later checks, where the word may end up taken as a file name.
+				if( word.IndexOf( "-f" ) == 0 ) {
+					Numbered value1 = new Numbered( word );
+					pipe_height     = value1.number();
+					if( "-f".CompareTo( value1.parameter() ) == 0 ) {
+						if( pipe_height == -1 ) {
+							pipe_height = 3 * 1024;
+						}
+						continue;
+					} else {
+						pipe_height = 3 * 1024;
+					}
+				}
+
+				// -e and -r both write edited_field. Any -r found, even with a bad number, selects
+				// the removing mode (function code 6), while a bad -e restores mode 5 and field 1.
+				if( word.IndexOf( "-e" ) == 0 ) {
+					Numbered value2 = new Numbered( word );
+					edited_field    = value2.number();
+					if( "-e".CompareTo( value2.parameter() ) == 0 ) {
+						if( edited_field == -1 ) {
+							combining_character = true;
+							function_code   =  5;
+							edited_field    = 1;
+						}
+						continue;
+					} else {
+						combining_character = true;
+						function_code   =  5;
+						edited_field    = 1;
+					}
+				}
+
+				if( word.IndexOf( "-r" ) == 0 ) {
+					Numbered value3 = new Numbered( word );
+					edited_field    = value3.number();
+					if( "-r".CompareTo( value3.parameter() ) == 0 ) {
+						if( edited_field == -1 ) {
+							combining_character = true;
+							function_code   =  5;
+							edited_field    = 1;
+						}
+						combining_character = false;
+						function_code   =  6;
+						continue;
+					} else {
+						combining_character = true;
+						function_code   =  5;
+						edited_field    = 1;
+					}
+				}
+
+				// The first word that is not a switch is the input file name, and every later one
+				// overwrites the output name.
+				if( word.IndexOf( "-s" ) == 0 ) {
+					line_feed       = punctuation( word, 2 );
+				} else if( program_name ) {
+					file_name       = word;
+					program_name    = false;
+					continue;
+				} else {
+					output_text     = word;
+				}
+			}
+
+			SearchTable s = new SearchTable( binary_name, fast_texts, recovery, edit_both );
+			// With no file name, standard input is processed and the process exits here, so the
+			// file-based checks below never run for piped input.
+			int status = file_name.Length;
+			if( status == 0 ) {
+				StandardInput pass = new StandardInput( s, pipe_height, line_feed, combining_character, parse_mode );
+				if( result ) {
+					service_status = pass.standard_input_counting();
+					Environment.Exit( service_status );
+				}
+				switch( function_code ) {
+				case  5:
+					service_status = pass.standard_input_output( edited_field );
+					break;
+				case  6:
+					service_status = pass.standard_input_removing( edited_field );
+					break;
+				default:
+					service_status = pass.standard_input_output( edited_field );
+					break;
+				}
+				Environment.Exit( service_status );
+			}
+
+			Line measured_data = new Line( enc, file_name );
+			// A negative size or line count from Line means the file could not be measured, so the
+			// tool stops with exit code 1.
+			try {
+				measured_data.checkBufferSize( true );
+				measured_data.checkLineCount( true );
+			} catch(Exception e) {
+				Console.WriteLine( e.ToString() );
+				System.Environment.Exit( 1 );
+			}
+
+			// A .csv extension forces a comma separator, overriding -s and the settings file
+			// unless -x- was given.
+			if( check_extension ) {
+				csv_extension = extensionEqualsCSV( file_name );
+				if( csv_extension ) {
+					line_feed = ',';
+				}
+			}
+
+			if( result ) {
+				DestroyRebuild counter = new DestroyRebuild( enc, s, file_name, output_text, pipe_height, line_feed, combining_character, parse_mode );
+				service_status = counter.counting();
+			} else if( insert_break ) {
+				// Output goes first to binary.tmp and is renamed afterwards. The rename is skipped
+				// when that name equals the default "Hanzen.txt", which it never does here.
+				string output_text2 = output_text;
+				output_text = "binary.tmp";
+				DestroyRebuild selecter1 = new DestroyRebuild( enc, s, file_name, output_text, pipe_height, line_feed, combining_character, parse_mode );
+				service_status = selecter1.selecting( edited_field, bound );
+				if( output_text != "Hanzen.txt" ) {
+					selecter1.renameBinaryFile( output_text2, remove_all );
+				}
+			} else {
+				DestroyRebuild selecter2 = new DestroyRebuild( enc, s, file_name, output_text, pipe_height, line_feed, combining_character, parse_mode );
+				if( ascendant_mode ) {
+					switch( function_code ) {
+					case  5:
+						service_status = selecter2.selecting( edited_field );
+						break;
+					case  6:
+						service_status = selecter2.selecting_removing( edited_field );
+						break;
+					default:
+						break;
+					}
+				} else {
+					switch( function_code ) {
+					case  5:
+						service_status = selecter2.selecting_LF( edited_field );
+						break;
+					case  6:
+						service_status = selecter2.selecting_removing_LF( edited_field );
+						break;
+					default:
+						break;
+					}
+				}
+			}
+
+			Environment.Exit( service_status );
+		}
+	}
+}
