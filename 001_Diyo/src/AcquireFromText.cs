@@ -151,7 +151,7 @@ class AcquireFromText {
 
     const char AXB = '|';
 
-    int len = p.Length - 1;
+    int len = p.Length;
     string result = EMPTY;
 
     for (int q = 0; q < len; q++) {

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 
 namespace Diyo
 {
@@ -10,6 +11,8 @@ internal class Program
     /// </summary>
     static void Main(string[] args)
     {
+        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
         const bool   NO_PATH      = false;
         const bool   NOT_REMOVING = false;
 
