@@ -19,6 +19,8 @@ namespace Tests
         public static Encoding Sjis => Encoding.GetEncoding(932);
         public static Encoding Euc  => Encoding.GetEncoding("euc-jp");
 
+        static readonly string Root = Path.Combine(Path.GetTempPath(), "jt-" + Environment.ProcessId);
+
         readonly string dll;
         public readonly string Folder;
         public int    Code;
@@ -26,12 +28,16 @@ namespace Tests
         public string Errors;
 
         [ModuleInitializer]
-        internal static void Register() => Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        internal static void Register()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(Root, true);
+        }
 
         public Tool(string name, params string[] tables)
         {
             dll    = Path.Combine(AppContext.BaseDirectory, name + ".dll");
-            Folder = Path.Combine(Path.GetTempPath(), "jt-" + Guid.NewGuid().ToString("N"));
+            Folder = Path.Combine(Root, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             foreach (string table in tables)
                 File.Copy(Path.Combine(AppContext.BaseDirectory, table), Path.Combine(Folder, table));

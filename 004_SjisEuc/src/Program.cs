@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 
 namespace SjisEuc
 {
@@ -10,6 +11,8 @@ namespace SjisEuc
         /// </summary>
         static void Main(String[] args)
         {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
             bool carriage_return = false;
             bool selected_directory_has_priority = false;
             bool identical_time = false;

@@ -15,7 +15,7 @@ namespace SjisEuc
 		private const int 	EUC_KANJI_SIZE = DOUBLE_KANJI/2;
 		private const int 	EUC_KANJI_SIZE_1 = EUC_KANJI_SIZE + 1;
 		private const int 	FIRST_KANJI = 0x9f;
-		private const int 	FINAL_LINE = 7;
+		private const int 	FINAL_LINE = 11;
 		private const String	C_SJIS_EUC_BIN = @"C:\sjisEUCjpCS\MS932~EUC-JP.bin";
 		private const int 	RECORD_COUNT = 7882;
 		private const String 	SETTING_TEXT = "sete.txt";
@@ -258,7 +258,8 @@ namespace SjisEuc
 				readName = EMPTY;
 				input = new StreamReader( SETTING_TEXT, Encoding.Default);
 
-				// Line 1 is taken first, and line 7 replaces it if the file has seven lines.
+				// Line 1 is taken first, and line 11, the first that sete.txt leaves free, replaces it
+				// if the file has eleven lines.
 				for ( j = 1; j <= FINAL_LINE; ++j)
 				{
 					readName = input.ReadLine();
