@@ -5,7 +5,7 @@ namespace Tests
 {
     public class SjisEucTests
     {
-        const string TEXT = "abc 漢字\tＡＢ\r\nｱｲｳ①\x01\x1a\r\n";
+        const string TEXT = "abc 漢字\tＡＢ\r\nｱｲｳ①\u0001\u001a\r\n";
 
         static byte[] Euc(string text) => Tool.Euc.GetBytes(text);
 

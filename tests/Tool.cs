@@ -23,6 +23,7 @@ namespace Tests
 
         readonly string dll;
         public readonly string Folder;
+        string Charset;
         public int    Code;
         public byte[] Output;
         public string Errors;
@@ -51,6 +52,15 @@ namespace Tests
         public string Text => Encoding.UTF8.GetString(Output);
 
         /// <summary>
+        /// Standard input and output take the locale's character set, such as SJIS.
+        /// </summary>
+        public Tool In(string charset)
+        {
+            Charset = charset;
+            return this;
+        }
+
+        /// <summary>
         /// Runs the tool with the arguments, feeding input to standard input when given.
         /// </summary>
         public Tool Run(byte[] input, params string[] args)
@@ -58,6 +68,7 @@ namespace Tests
             var start = new ProcessStartInfo("dotnet") { WorkingDirectory = Folder };
             start.ArgumentList.Add(dll);
             foreach (string a in args) start.ArgumentList.Add(a);
+            if (Charset != null) start.Environment["LC_ALL"] = "ja_JP." + Charset;
             start.RedirectStandardInput  = true;
             start.RedirectStandardOutput = true;
             start.RedirectStandardError  = true;

@@ -137,6 +137,8 @@ namespace Narfi
 
         static void Main(string[] args)
         {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
             bool outputCRLF = true;  //出力は、CRLF形式
             bool extensionCSV = true; //CSV形式を、拡張子で判定するフラグ
             bool counting = false;   // -f
@@ -191,7 +193,7 @@ namespace Narfi
                         outputCRLF = true;
                         continue;
                     case "-x-":
-                        extensionCSV = true;
+                        extensionCSV = false;
                         continue;
                     case "-L-":     //出力は CRLF
                         outputCRLF = true;
@@ -232,10 +234,11 @@ namespace Narfi
                         continue;
                 }
 
-                // A delimiter given with -a or -s starts after the two-character prefix.
+                // The replacement character of -a, like the delimiter of -s, starts after the
+                // two-character prefix.
                 if (s.IndexOf("-a") == 0)
                 {
-                    delimiter = punctuation(s, 2);
+                    kigo = punctuation(s, 2);
                     continue;
                 }
 
@@ -553,7 +556,7 @@ namespace Narfi
                     System.Console.WriteLine(ex.ToString());
                     System.Environment.Exit(1);
                 }
-                // A .csv or .CSV extension forces a comma delimiter, overriding -a or -s.
+                // A .csv or .CSV extension forces a comma delimiter, overriding -s.
                 if (extensionCSV)
                 {
                     isCSV = extensionEqualsCSV(logName);
