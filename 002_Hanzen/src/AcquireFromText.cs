@@ -105,9 +105,7 @@ class AcquireFromText {
 	/// comments.
 	/// </summary>
 	private String removeComments( String p ){
-		// The loop stops before the last character, so a line with no terminator loses its final
-		// character; "abc" becomes "ab".
-		int line_length = p.Length - 1;
+		int line_length = p.Length;
 		String characters = AcquireFromText.EMPTY;
 		for( int x = 0; x < line_length; x++ ){
 		    switch( p[x] ) {

@@ -182,7 +182,7 @@ internal class DestroyRebuild{
 	if( !sparse_kana.setting( s ) ){
 	  Console.Error.Write(   "selecting(): " );
 	  Console.Error.WriteLine( "kana.setting(s)" );
-      Hanzen.Error.handler( "selecting(): kana.setting(s)" );
+      Error.handler( "selecting(): kana.setting(s)" );
 	  return ERROR_CODE;
 	}
     try{
@@ -248,7 +248,7 @@ internal class DestroyRebuild{
 	if( !sparse_kana.setting( s ) ){
 	  Console.Error.Write(   "selecting(): " );
 	  Console.Error.WriteLine( "kana.setting(s)" );
-      Hanzen.Error.handler( "selecting(): kana.setting(s)" );
+      Error.handler( "selecting(): kana.setting(s)" );
 	  return ERROR_CODE;
 	}
     try{
@@ -318,7 +318,7 @@ internal class DestroyRebuild{
 	if( !sparse_kana.setting( s ) ){
 	  Console.Error.Write(   "selecting_removing(): " );
 	  Console.Error.WriteLine( "kana.setting(s)" );
-      Hanzen.Error.handler( "selecting_removing(): kana.setting(s)" );
+      Error.handler( "selecting_removing(): kana.setting(s)" );
 	  return ERROR_CODE;
 	}
     try{
@@ -384,7 +384,7 @@ internal class DestroyRebuild{
 	  // The messages name selecting(), not selecting_LF.
 	  Console.Error.Write(   "selecting(): " );
 	  Console.Error.WriteLine( "kana.setting(s)" );
-      Hanzen.Error.handler( "selecting(): kana.setting(s)" );
+      Error.handler( "selecting(): kana.setting(s)" );
 	  return ERROR_CODE;
 	}
     try{
@@ -454,7 +454,7 @@ internal class DestroyRebuild{
 	if( !sparse_kana.setting( s ) ){
 	  Console.Error.Write(   "selecting_removing(): " );
 	  Console.Error.WriteLine( "kana.setting(s)" );
-      Hanzen.Error.handler( "selecting_removing(): kana.setting(s)" );
+      Error.handler( "selecting_removing(): kana.setting(s)" );
 	  return ERROR_CODE;
 	}
     try{

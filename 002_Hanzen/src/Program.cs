@@ -115,6 +115,8 @@ namespace Hanzen
 		/// </summary>
 		static void Main(string[] args)
 		{
+			Encoding.RegisterProvider( CodePagesEncodingProvider.Instance );
+
 			bool program_name   = true;
 			bool check_extension = true;
 			bool detail_guide   = true;
@@ -165,6 +167,10 @@ namespace Hanzen
 				insert_break     = false;
 			} else {
 				insert_break     = true;
+			}
+			// "-c-" on line 7 of the settings file chooses the removing mode, as the switch does.
+			if( !combining_character ) {
+				function_code    = 6;
 			}
 
 			foreach( string word in args ) {

@@ -206,8 +206,7 @@ namespace Hanzen
 						lineCount     = Console.ReadLine();
 						if( lineCount == null ) { break; }
 						cots    = new FieldsList();
-						// Above 255 this path builds a plain Dividing with no kana table.
-						piece   = new Dividing( cots, field_count, separator, remove_separators );
+						piece   = new DividingEditing( cots, field_count, separator, remove_separators, kana );
 						piece.editing( lineCount, edited_field_number );
 						Console.WriteLine( piece.unite( lineCount, LISTED ) );
 					}
