@@ -85,16 +85,29 @@ namespace SjisEuc
             return converted.ToArray();
         }
 
+        /// <summary>
+        /// Loads the table, or reports the failure for caller and gives null.
+        /// </summary>
+        internal static SparseEUC loading(SearchTable s, String caller)
+        {
+            SparseEUC euc = new SparseEUC();
+            if (euc.setting(s))
+            {
+                return euc;
+            }
+            Console.Error.Write(caller + "(): ");
+            Console.Error.WriteLine("euc.setting(s)");
+            Error.handler(caller + "(): euc.setting(s)");
+            return null;
+        }
+
         private int producing(String output, bool carriage_return, bool skipping, String caller)
         {
             int result = 0;
-            SparseEUC euc = new SparseEUC();
             // The table must load before any file is opened; on failure nothing is read or written.
-            if (!euc.setting(s))
+            SparseEUC euc = loading(s, caller);
+            if (euc == null)
             {
-                Console.Error.Write(caller + "(): ");
-                Console.Error.WriteLine("euc.setting(s)");
-                Error.handler(caller + "(): euc.setting(s)");
                 return ERROR_CODE;
             }
             try

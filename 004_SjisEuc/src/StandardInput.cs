@@ -21,12 +21,9 @@ namespace SjisEuc
         private int producing(bool skipping, String caller)
         {
             int result = 0;
-            SparseEUC euc = new SparseEUC();
-            if (!euc.setting(s))
+            SparseEUC euc = Regulate.loading(s, caller);
+            if (euc == null)
             {
-                Console.Error.Write(caller + "(): ");
-                Console.Error.WriteLine("euc.setting(s)");
-                Error.handler(caller + "(): euc.setting(s)");
                 return ERROR_CODE;
             }
             try
