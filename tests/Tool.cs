@@ -23,7 +23,7 @@ namespace Tests
 
         readonly string dll;
         public readonly string Folder;
-        string Charset;
+        string charset;
         public int    Code;
         public byte[] Output;
         public string Errors;
@@ -56,7 +56,7 @@ namespace Tests
         /// </summary>
         public Tool In(string charset)
         {
-            Charset = charset;
+            this.charset = charset;
             return this;
         }
 
@@ -68,7 +68,7 @@ namespace Tests
             var start = new ProcessStartInfo("dotnet") { WorkingDirectory = Folder };
             start.ArgumentList.Add(dll);
             foreach (string a in args) start.ArgumentList.Add(a);
-            if (Charset != null) start.Environment["LC_ALL"] = "ja_JP." + Charset;
+            if (charset != null) start.Environment["LC_ALL"] = "ja_JP." + charset;
             start.RedirectStandardInput  = true;
             start.RedirectStandardOutput = true;
             start.RedirectStandardError  = true;
