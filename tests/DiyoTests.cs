@@ -30,6 +30,9 @@ namespace Tests
             byte[] after = t.Read(Tool.TABLE);
             Assert.Equal(new byte[] { 0x87, 0x40, 0xA3, 0xB1 }, Record(after, 0x8740));
             Assert.Equal(1, ChangedRecords(before, after));
+            // A table that cannot be written is a failure.
+            Directory.CreateDirectory(t.PathOf("dir.bin"));
+            Assert.Equal(1, t.Run("-s①", "-e１", "dir.bin").Code);
         }
 
         [Fact]
@@ -63,6 +66,13 @@ namespace Tests
             Assert.Equal(new byte[] { 0x87, 0x40, 0xA3, 0xB1 }, Record(after, 0x8740));
             Assert.Equal(new byte[] { 0x87, 0x41, 0xA3, 0xB2 }, Record(after, 0x8741));
             Assert.Equal(2, ChangedRecords(t.Read(Tool.TABLE), after));
+            Directory.CreateDirectory(t.PathOf("dir.bin"));
+            Assert.Equal(1, t.Run("-f", "pairs.txt", "dir.bin").Code);
+            // A list that cannot be read leaves the table unwritten.
+            t.Write("short.txt", "①１\n\n②２\n", Encoding.UTF8);
+            t.Run("-f", "short.txt", "short.bin");
+            Assert.Equal(1, t.Code);
+            Assert.False(t.Has("short.bin"));
         }
 
         [Fact]

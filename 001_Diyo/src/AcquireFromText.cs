@@ -56,9 +56,12 @@ class AcquireFromText {
 
     int conversion ;
 
-    // A backslash escape is decided by the character after it.
+    // A backslash escape is decided by the character after it; an escape cut short gives ','.
     if (c == '\\') {
       q++;
+      if (q >= len) {
+        return ',' ;
+      }
       c = s[q];
       switch (c) {
         case 'A':
@@ -91,6 +94,9 @@ class AcquireFromText {
        case 'x' :
         {
             string hexadecimal;
+            if (q + 3 > len) {
+              return ',' ;
+            }
             hexadecimal = s.Substring(q, 3);
             // Masking to 16 bits keeps the result a valid char.
             conversion = 0xFFFF & hexadecimal_to_integer(hexadecimal);

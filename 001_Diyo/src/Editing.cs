@@ -229,7 +229,8 @@ internal class Editing
         o_stream.Close();
 
         // Program passes false for no_removing, so the temporary file is deleted after the copy.
-        renameBinaryFile(binaryName, no_removing);
+        if (renameBinaryFile(binaryName, no_removing) != 0)
+            return false;
 
         return true;
     }
@@ -250,7 +251,7 @@ internal class Editing
         int kc_n;
         int kc_s = 22352;
         int toseki;
-        int upper = 0;
+        int upper = -1;
         OpenCloseFunction[] openClose = new OpenCloseFunction[SEARCH_COUNT];
 
         string text_data = text;
@@ -258,7 +259,7 @@ internal class Editing
 
         try
             {
-            StreamReader sr  = new StreamReader(text, System.Text.Encoding.Default);
+            using StreamReader sr  = new StreamReader(text, System.Text.Encoding.Default);
 
             // Reading stops at end of file or after DATA_ARRAY_LIMIT lines. upper holds the last
             // filled index.
@@ -289,6 +290,9 @@ internal class Editing
             Error.handler(e2.ToString());
             result = false;
             }
+        // A list that could not be read leaves the table as it was.
+        if (!result)
+            return false;
         SparseEUC euc = new SparseEUC();
         if (!euc.setting(s))
             {
@@ -342,8 +346,8 @@ internal class Editing
         try
             {
             File.Delete(TEMPORARY_BINARY);
-            Stream   i_stream = File.OpenRead(table);
-            Stream   o_stream = File.OpenWrite(TEMPORARY_BINARY);
+            using Stream   i_stream = File.OpenRead(table);
+            using Stream   o_stream = File.OpenWrite(TEMPORARY_BINARY);
 
             int j;
 
@@ -398,7 +402,8 @@ internal class Editing
             i_stream.Close();
             o_stream.Close();
 
-            renameBinaryFile(binaryName, no_removing);
+            if (renameBinaryFile(binaryName, no_removing) != 0)
+                result = false;
             }
         catch (IOException e3)
             {

@@ -40,13 +40,13 @@ internal class Error
     }
 
     /// <summary>
-    /// Throws if no write has failed yet, because e stays null until then.
+    /// Appends the last write failure, if any, after a separator.
     /// </summary>
     public string       info()
     {
     string temporary = messages;
     temporary += " | ";
-    temporary += e.ToString();
+    temporary += e == null ? "" : e.ToString();
 
     return temporary;
     }

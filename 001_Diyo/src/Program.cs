@@ -77,6 +77,11 @@ internal class Program
                     value   = guide.versionGuide(1.03, true);
                     System.Environment.Exit(value);
                     continue;
+                // A character switch with no character after it shows the usage.
+                case "-a":
+                case "-e":
+                case "-k":
+                case "-s":
                 case "-V":
                     value   = guide.versionGuide(1.03, false);
                     System.Environment.Exit(value);
@@ -87,7 +92,7 @@ internal class Program
                 default:
                     // "-a"/"-e" take the substitute character and "-k"/"-s" take the normal
                     // character, each from the third character of the argument.
-                    tmp_flag    = a_line_of_codes.Substring(0, 2);
+                    tmp_flag    = a_line_of_codes.Substring(0, Math.Min(2, a_line_of_codes.Length));
                     switch (tmp_flag)
                         {
                         case "-a":

@@ -61,7 +61,7 @@ internal class SparseEUC
     }
     /// <summary>
     /// Finds the table with the same five-step search as Editing and fills the sparse array from
-    /// it. Returns false only when the search fails.
+    /// it. Returns false when the search fails or the table is shorter than RECORD_COUNT records.
     /// </summary>
     public bool setting(SearchTable s)
     {
@@ -121,7 +121,11 @@ internal class SparseEUC
         
         for (int j = 1; j <= RECORD_COUNT; j++)
             {
-            input_stream.Read(buffer, 0, EUC_KANJI_SIZE * 2);
+            if (input_stream.Read(buffer, 0, EUC_KANJI_SIZE * 2) < EUC_KANJI_SIZE * 2)
+                {
+                input_stream.Close();
+                return false;
+                }
             // Single-byte records store only their first EUC byte. Two-byte records store both
             // bytes.
             if (j < FIRST_KANJI) // 0x9f
