@@ -173,6 +173,10 @@ namespace Tests
             Assert.True(t.Has("binary.tmp"));
             t.Run("-e1", "data.txt", "other.txt");
             Assert.Equal(FIELD_1, Read(t, "other.txt"));
+            t.Write("tab.txt", "ｱ\tｲ\n", Tool.Sjis);
+            t.Write("hanzense.txt", "tab.txt\nset.txt\n2\n0\n-s\\t\n", Tool.Sjis);
+            t.Run();
+            Assert.Equal("ｱ\tイ\n", Read(t, "set.txt"));
         }
 
         [Fact]

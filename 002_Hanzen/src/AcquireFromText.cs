@@ -54,7 +54,8 @@ class AcquireFromText {
       }
       if( character == '\\' ){
 	    q++;
-        // A trailing backslash at the end of s makes this index go out of range.
+        // A trailing backslash, or a hex escape cut short, falls back to a comma as well.
+        if( q >= s.Length ) return ',';
         character = s[q];
 	    switch( character ){
 	      case 'A' : return '<';
@@ -65,6 +66,7 @@ class AcquireFromText {
           case 'v' : return '>';
           case 'x' :
 		    // Takes the 'x' and the two hex digits after it as a three-character token.
+		    if( q + 3 > s.Length ) return ',';
 		    String wate = s.Substring(q,3);
 		    int number = 65535 & hexadecimal_to_integer(wate);
             quote_mark = (char)number;
@@ -74,7 +76,7 @@ class AcquireFromText {
       }
       int j
         = 65535
-          & "                                 !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_`abcdefghijklmnopqrstuvwxyz{|}~);                                  ｡｢｣､･ｦｧｨｩｪｫｬｭｮｯｰｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙﾚﾛﾜﾝﾞﾟ".IndexOf( character );
+          & "                                 !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_`abcdefghijklmnopqrstuvwxyz{|}~                                  ｡｢｣､･ｦｧｨｩｪｫｬｭｮｯｰｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙﾚﾛﾜﾝﾞﾟ".IndexOf( character );
       quote_mark = (char)j;
       return quote_mark;
 	}

@@ -68,7 +68,7 @@ internal class DestroyRebuild{
         int difference, first_count;
         string line;
         line = reader.ReadLine();
-        if( line == null ) return ERROR_CODE;
+        if( line == null ){ reader.Close(); return ERROR_CODE; }
         // One FieldsList is shared across all lines here, so each line overwrites the slots the
         // previous line filled.
         FieldsList t = new FieldsList();
@@ -93,7 +93,7 @@ internal class DestroyRebuild{
       }else{
         string line;
         line = reader.ReadLine();
-        if( line == null ) return ERROR_CODE;
+        if( line == null ){ reader.Close(); return ERROR_CODE; }
         FieldsList t = new FieldsList();
         Dividing divide = new Dividing( t
                                       , field_count

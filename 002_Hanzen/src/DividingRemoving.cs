@@ -4,8 +4,8 @@ using System.Text;
 namespace Hanzen
 {
 	/// <summary>
-	/// Converts half-width katakana to full-width Code Page 932 pairs but leaves a character
-	/// followed by a voiced sound mark as it was.
+	/// Converts half-width katakana to full-width Code Page 932 pairs but drops the voiced and
+	/// semi-voiced sound marks, so the character before one is left unvoiced: ｶﾞ gives カ.
 	/// </summary>
 	class DividingRemoving : Dividing
 	{

@@ -45,13 +45,13 @@ namespace Hanzen
 				StreamReader sr = new StreamReader( fileName, encoded );
 				lineContain = sr.ReadLine();
 				if( lineContain == null ) {
+					sr.Close();
 					return false;
 				}
 				  // first line
 				buffer = encoded.GetBytes( lineContain );
-				// Spans are counted in bytes of the encoded line, but the scan stops at the
-				// character length, so multibyte lines are only partly scanned.
-				fieldLengthCount = maximumSpan( separator, lineContain.Length );
+				// Spans are counted in bytes of the encoded line, over all of its bytes.
+				fieldLengthCount = maximumSpan( separator, buffer.Length );
 				secondCount = fieldLengthCount[ 1 ];
 
 				while( true ) {
@@ -61,7 +61,7 @@ namespace Hanzen
 					}
 					  // second line onwards
 					buffer = encoded.GetBytes( lineContain );
-					fieldLengthCount = maximumSpan( separator, lineContain.Length );
+					fieldLengthCount = maximumSpan( separator, buffer.Length );
 					field_count = fieldLengthCount[ 1 ];
 					if( field_count != secondCount ) {
 						Console.WriteLine( lineContain );
@@ -161,10 +161,9 @@ namespace Hanzen
 					} else {
 						Console.WriteLine( " lines" );
 					}
-					// lineContain is null here when point is past the end, and GetBytes then
-					// throws.
-					buffer = encoded.GetBytes( lineContain );
-					fieldLengthCount = maximumSpan( separator, lineContain.Length );
+					// lineContain is null here when point is past the end, and is measured as empty.
+					buffer = encoded.GetBytes( lineContain ?? EMPTY );
+					fieldLengthCount = maximumSpan( separator, buffer.Length );
 					secondCount = fieldLengthCount[ 0 ] - 1;
 					Console.Write( "maximum separator-to-separator span of " );
 					Console.Write( secondCount );

@@ -44,11 +44,13 @@ namespace Hanzen
 				return ',';
 			}
 
-			// A backslash selects a named separator by the letter after it. An unknown letter
-			// falls back to a comma, and a trailing lone backslash reads past the end of the
-			// string and throws.
+			// A backslash selects a named separator by the letter after it. An unknown letter, a
+			// trailing lone backslash or a hex escape cut short falls back to a comma.
 			if( separator == '\\' ) {
 				q++;
+				if( q >= s.Length ) {
+					return ',';
+				}
 				separator = s[ q ];
 				switch( separator ) {
 				case 'A':
@@ -65,6 +67,9 @@ namespace Hanzen
 				// "\x" takes exactly three characters starting at the 'x', e.g. "x09" is looked up
 				// in the code list and gives 9, a tab.
 				case 'x':
+					if( q + 3 > s.Length ) {
+						return ',';
+					}
 					string h = s.Substring( q, 3 );
 					mask  = 0xffff & hexadecimal_to_integer( h );
 					quote = (char)mask;
@@ -78,7 +83,7 @@ namespace Hanzen
 			// -1, masked to 0xFFFF.
 			string value = "" // 0        1         2         3         4         5         6         7         8         9
             //   1234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789
-                + "                                 !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_`abcdefghijklmnopqrstuvwxyz{|}~);"
+                + "                                 !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_`abcdefghijklmnopqrstuvwxyz{|}~"
                 + "                                  ｡｢｣､･ｦｧｨｩｪｫｬｭｮｯｰｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙﾚﾛﾜﾝﾞﾟ";
 			mask  = 0xffff & value.IndexOf( separator );
 			quote = (char)mask;
