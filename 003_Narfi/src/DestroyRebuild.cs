@@ -60,6 +60,7 @@ namespace Narfi
 					each_field_count = (byte)field_count;
 					fields = original_file.ReadLine();
 					if (fields == null) {	// when the original file is empty.
+						original_file.Close();
 						return ERROR_CODE;
 					}
 					// One FieldsList is shared by all lines here, so each line's split overwrites
@@ -82,6 +83,7 @@ namespace Narfi
 				else {
 					fields = original_file.ReadLine();
 					if (fields == null) {	// when the original file is empty.
+						original_file.Close();
 						return ERROR_CODE;
 					}
 					FieldsList fields_list = new FieldsList();

@@ -41,8 +41,8 @@ namespace Narfi {
         public string info () {
             var information = messages;
             information += " | ";
-            // e stays null until a write fails, so calling info before then throws.
-            information += e.ToString();
+            // e stays null until a write fails, and then nothing follows the separator.
+            information += e == null ? "" : e.ToString();
 
             return information;
         }

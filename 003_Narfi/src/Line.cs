@@ -60,6 +60,7 @@ namespace Narfi {
 
         // An empty file has no first line to compare against.
         if (line == null) {
+          sr.Close();
           return false;
         }
         buffer = encoded.GetBytes(line);
@@ -124,9 +125,8 @@ namespace Narfi {
           Console.Write(fileName);
           Console.Write(": ");
           Console.Write(lineCount);
-          // The singular is chosen from the position read, not from the line count printed before
-          // it.
-          if (scanner == 1) {
+          // The singular goes with the line count printed before it.
+          if (lineCount == 1) {
             Console.WriteLine(" line");
           }
           else {
@@ -183,13 +183,14 @@ namespace Narfi {
           Console.Write(fileName);
           Console.Write(": ");
           Console.Write(lineCount);
-          if (scanner == 1) {
+          if (lineCount == 1) {
             Console.WriteLine(" line");
           }
           else {
             Console.WriteLine(" lines");
           }
-          buffer = encoded.GetBytes(line);
+          // line is null when point is past the end, and is measured as empty.
+          buffer = encoded.GetBytes(line ?? EMPTY);
           fieldLengthCount = maximumSpan(separator, buffer.Length);
           // The span counts its closing separator, so one byte is removed. For "ab,cdef,g" the
           // spans are 3 and 5, giving 4.

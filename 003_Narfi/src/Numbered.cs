@@ -84,11 +84,11 @@ namespace Narfi
 		/// <summary>
 		/// Drops the last character of the prefix (TRIMMING = 1) and splits what remains again. For
 		/// f "x12-", pt is "x12", so st is "12" and ft is "x". Returns whether a second split was
-		/// made.
+		/// made. An empty prefix stays empty.
 		/// </summary>
 		public bool trimmed_sequence ()
 		{
-			trimmed_sequence_length = f.Length - TRIMMING;
+			trimmed_sequence_length = Math.Max (f.Length - TRIMMING, 0);
 			pt = f.Substring (0, trimmed_sequence_length);
 			// This local hides the field; the field span is only updated when digits are found.
 			int span = trailingNumbers (pt);

@@ -61,8 +61,12 @@ namespace Narfi
             // unknown escape gives a comma.
             if(a == '\\')
             {
-                // The escape needs a character after the backslash.
+                // The escape needs a character after the backslash; without one it gives a comma.
                 q += 1;
+                if(q >= s.Length)
+                {
+                    return ',';
+                }
                 a = s[q];
                 switch (a)
                 {
@@ -84,6 +88,10 @@ namespace Narfi
                     // three-character entries of the lookup table.
                     case 'x':
                         string teken;
+                        if(q + 3 > s.Length)
+                        {
+                            return ',';
+                        }
                         teken = s.Substring(q, 3);
                         // The mask keeps the result within the 16-bit range of a char.
                         result = 65535 & hexadecimal_to_integer(teken);
@@ -97,7 +105,7 @@ namespace Narfi
             // Without an escape, the delimiter code is the position of the character in this table
             // string, not the character itself. A character missing from the table gives -1, which
             // the mask turns into 0xFFFF.
-            result = 65535 & ("                                 !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_`abcdefghijklmnopqrstuvwxyz{|}~);" +
+            result = 65535 & ("                                 !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_`abcdefghijklmnopqrstuvwxyz{|}~" +
                 /* 半角カナ FF61-FF9F */
                 "                                  ｡｢｣､･ｦｧｨｩｪｫｬｭｮｯｰｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙﾚﾛﾜﾝﾞﾟ").IndexOf(a);
 
@@ -259,8 +267,7 @@ namespace Narfi
                     }
                     else
                     {
-                        backup = backup.Substring(n);
-                        fillBits = given + backup;
+                        fillBits = given + backup.Substring(n);
                     }
 
                     continue;

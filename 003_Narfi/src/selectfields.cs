@@ -30,7 +30,7 @@ namespace Narfi
                 String line;
                 // Passing false truncates an existing output file instead of appending, and the
                 // same encoding is used for reading and writing.
-                StreamWriter outList = new StreamWriter(newName, NO_APPENDING, encoded);
+                using StreamWriter outList = new StreamWriter(newName, NO_APPENDING, encoded);
                 StreamReader inList = new StreamReader(fileName, encoded);
                 // ReadLine strips each terminator and WriteLine adds one back, so every input
                 // line, empty ones included, yields one output line.
