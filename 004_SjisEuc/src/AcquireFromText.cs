@@ -229,7 +229,7 @@ namespace SjisEuc
 
             try
             {
-                StreamReader sr = new StreamReader(parametersText, encoding);
+                using StreamReader sr = new StreamReader(parametersText, encoding);
                 String text;
                 while ((text = sr.ReadLine()) != null)
                 {
@@ -368,7 +368,6 @@ namespace SjisEuc
                             break;
                     }
                 }
-                // The reader is left open when an exception is thrown during reading.
                 sr.Close();
             }
             catch (IOException e)

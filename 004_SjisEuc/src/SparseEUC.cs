@@ -125,9 +125,12 @@ namespace SjisEuc
 			input = File.OpenRead( now);
 			for ( record_count = 1; record_count <= RECORD_COUNT; ++record_count)
 			{
-				// The return count is not checked, so a short file leaves earlier record bytes in
-				// the buffer.
-				input.Read( record, 0, DOUBLE_KANJI);
+				// A table shorter than RECORD_COUNT records is not loaded.
+				if ( input.Read( record, 0, DOUBLE_KANJI) < DOUBLE_KANJI)
+				{
+					input.Close();
+					return false;
+				}
 				// The first 158 records are single-byte characters, indexed by their first byte
 				// with one output byte.
 				if ( record_count < FIRST_KANJI)
