@@ -154,7 +154,7 @@ class AcquireFromText {
     int order = 0;
     try{
       String characters;
-      StreamReader reader =
+      using StreamReader reader =
           new StreamReader( parametersText, ascii );
       while((characters = reader.ReadLine()) != null){
         characters = removeComments(characters);
