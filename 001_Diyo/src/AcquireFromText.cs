@@ -153,9 +153,9 @@ class AcquireFromText {
   private string removeComments(string p) {
     const char TAB = '\t';
 
-    const char CR = '\n';
+    const char LF = '\n';
 
-    const char AXB = '|';
+    const char VERTICAL_BAR = '|';
 
     int len = p.Length;
     string result = EMPTY;
@@ -163,15 +163,15 @@ class AcquireFromText {
     for (int q = 0; q < len; q++) {
       switch (p[q]) {
         case TAB:
-        case CR:
-        case AXB:
+        case LF:
+        case VERTICAL_BAR:
         case SINGLE_QUOTE:
           {
             return result;
           }
       }
 
-        result = p.Substring(0, (q + 1) - 0);
+        result = p.Substring(0, q + 1);
     }
 
     return result;

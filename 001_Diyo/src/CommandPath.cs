@@ -23,8 +23,8 @@ internal class CommandPath
         bool result = true;
         try
         {
-        Stream is0 = File.OpenRead(fileName);
-        is0.Close();
+        Stream i_stream = File.OpenRead(fileName);
+        i_stream.Close();
         }
         catch (IOException i)
         {

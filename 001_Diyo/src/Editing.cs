@@ -108,8 +108,8 @@ internal class Editing
     /// </summary>
     public bool editRecord(SearchTable s, string normal, string substitute, string binaryName, bool no_removing)
     {
-        byte[] buffer      = new byte[4];
-        byte[] odd_buffer  = new byte[4];
+        byte[] buffer        = new byte[DOUBLE_KANJI];
+        byte[] edited_buffer = new byte[DOUBLE_KANJI];
         int n;
 
         int start_number = 0;
@@ -165,7 +165,7 @@ internal class Editing
                         return false;
                         }
                     break;
-                case 4:
+                case SEARCH_COUNT_1:
                     System.Console.Error.Write("openClose[");
                     System.Console.Error.Write(n);
                     System.Console.Error.Write("]() error: ");
@@ -190,39 +190,39 @@ internal class Editing
 
         Stream   i_stream = File.OpenRead(table);
         Stream   o_stream = File.OpenWrite(TEMPORARY_BINARY);
-        int      toseki;
+        int      key;
         int      j;
 
         for (j = 1; j <= RECORD_COUNT; j++)
             {
-            i_stream.Read(buffer, 0, EUC_KANJI_SIZE * 2);
+            i_stream.Read(buffer, 0, EUC_KANJI_SIZE * SJIS_KANJI_SIZE);
             // The first 158 records are single-byte codes, so only byte 0 is compared. The rest
             // use the 2-byte key.
             if (j < FIRST_KANJI) // 0x9f
                 {
-                toseki = buffer[0];
+                key = buffer[0];
                 }
             else
                 {
-                toseki = inverted(buffer);
+                key = inverted(buffer);
                 }
 
-            odd_buffer[0] = buffer[0];
-            odd_buffer[1] = buffer[1];
+            edited_buffer[0] = buffer[0];
+            edited_buffer[1] = buffer[1];
 
-            if (toseki == kc_n)
+            if (key == kc_n)
                 { // normal
                 // The new EUC bytes come from the table entry of the substitute character, looked
                 // up by its Shift-JIS key.
-                odd_buffer[2] = euc.working(kc_s, 0);
-                odd_buffer[3] = euc.working(kc_s, 1);
+                edited_buffer[2] = euc.working(kc_s, 0);
+                edited_buffer[3] = euc.working(kc_s, 1);
                 }
             else
                 {
-                odd_buffer[2] = buffer[2];
-                odd_buffer[3] = buffer[3];
+                edited_buffer[2] = buffer[2];
+                edited_buffer[3] = buffer[3];
                 }
-            o_stream.Write(odd_buffer, 0, EUC_KANJI_SIZE * 2);
+            o_stream.Write(edited_buffer, 0, EUC_KANJI_SIZE * SJIS_KANJI_SIZE);
             }
 
         i_stream.Close();
@@ -243,18 +243,17 @@ internal class Editing
         bool    result = true;
         bool    change = false;
 
-        byte[] buffer      = new byte[4];
-        byte[] odd_buffer  = new byte[4];
+        byte[] buffer        = new byte[DOUBLE_KANJI];
+        byte[] edited_buffer = new byte[DOUBLE_KANJI];
 
         int start_number = 0;
         int i;
         int kc_n;
         int kc_s = 22352;
-        int toseki;
+        int key;
         int upper = -1;
         OpenCloseFunction[] openClose = new OpenCloseFunction[SEARCH_COUNT];
 
-        string text_data = text;
         string table = C_SJIS_EUC_BIN;
 
         try
@@ -282,7 +281,7 @@ internal class Editing
             {
             Error.handler(e1.ToString());
             System.Console.Error.Write("StreamReader() error: ");
-            System.Console.Error.WriteLine(text_data);
+            System.Console.Error.WriteLine(text);
             result = false;
             }
         catch (Exception e2)
@@ -335,7 +334,7 @@ internal class Editing
                         return false;
                         }
                     break;
-                case 4:
+                case SEARCH_COUNT_1:
                     System.Console.Error.Write("openClose[");
                     System.Console.Error.Write(i);
                     System.Console.Error.Write("]() error: ");
@@ -356,15 +355,15 @@ internal class Editing
                 i_stream.Read(buffer, 0, EUC_KANJI_SIZE * SJIS_KANJI_SIZE);
                 if (j < FIRST_KANJI) // 0x9f
                     {
-                    toseki = buffer[0];
+                    key = buffer[0];
                     }
                 else
                     {
-                    toseki = inverted(buffer);
+                    key = inverted(buffer);
                     }
 
-                odd_buffer[0] = buffer[0];
-                odd_buffer[1] = buffer[1];
+                edited_buffer[0] = buffer[0];
+                edited_buffer[1] = buffer[1];
 
                 int k;
                 for (k = 0; k <= upper; k++)
@@ -374,7 +373,7 @@ internal class Editing
                     if (data[k].pleaseCheck())
                         {
                         kc_n = kanjiCode(data[k].normalCharacter());
-                        if (toseki == kc_n) // normal
+                        if (key == kc_n) // normal
                             {
                             kc_s = kanjiCode(data[k].substituteCharacter());
                             change = true;
@@ -388,15 +387,15 @@ internal class Editing
                     }
                 if (change)
                     {
-                    odd_buffer[2] = euc.working(kc_s, 0);
-                    odd_buffer[3] = euc.working(kc_s, 1);
+                    edited_buffer[2] = euc.working(kc_s, 0);
+                    edited_buffer[3] = euc.working(kc_s, 1);
                     }
                 else
                     {
-                    odd_buffer[2] = buffer[2];
-                    odd_buffer[3] = buffer[3];
+                    edited_buffer[2] = buffer[2];
+                    edited_buffer[3] = buffer[3];
                     }
-                o_stream.Write(odd_buffer, 0, EUC_KANJI_SIZE * SJIS_KANJI_SIZE);
+                o_stream.Write(edited_buffer, 0, EUC_KANJI_SIZE * SJIS_KANJI_SIZE);
                 }
 
             i_stream.Close();
@@ -408,7 +407,7 @@ internal class Editing
         catch (IOException e3)
             {
             Error.handler(e3.ToString());
-            System.Console.Error.WriteLine(text_data);
+            System.Console.Error.WriteLine(text);
             result = false;
             }
         catch (Exception e4)
@@ -433,12 +432,12 @@ internal class Editing
             {
             File.Delete(name);
 
-            Stream o_stream = File.OpenRead(TEMPORARY_BINARY);
-            Stream i_stream = File.OpenWrite(name);
+            Stream i_stream = File.OpenRead(TEMPORARY_BINARY);
+            Stream o_stream = File.OpenWrite(name);
 
-            while ((count = o_stream.Read(bufl, 0, BLOCK_SIZE)) > 0)
+            while ((count = i_stream.Read(bufl, 0, BLOCK_SIZE)) > 0)
                 {
-                i_stream.Write(bufl, 0, count);
+                o_stream.Write(bufl, 0, count);
                 }
 
             i_stream.Close();
@@ -469,10 +468,10 @@ internal class Editing
         string result = EMPTY;
         try
         {
-        Stream is0 = File.OpenRead(SJIS_EUC_BIN);
+        Stream i_stream = File.OpenRead(SJIS_EUC_BIN);
 
         result = SJIS_EUC_BIN;
-        is0.Close();
+        i_stream.Close();
         }
         catch (IOException i)
         {
@@ -490,9 +489,9 @@ internal class Editing
         string result = EMPTY;
         try 
         {
-        Stream is0 = File.OpenRead(C_SJIS_EUC_BIN);
+        Stream i_stream = File.OpenRead(C_SJIS_EUC_BIN);
         result = C_SJIS_EUC_BIN;
-        is0.Close();
+        i_stream.Close();
         }
         catch (IOException i)
         {
@@ -561,8 +560,8 @@ internal class Editing
             {
             try
                 {
-                Stream is0 = File.OpenRead(result);
-                is0.Close(); 
+                Stream i_stream = File.OpenRead(result);
+                i_stream.Close(); 
                 }
             catch (IOException i)
                 {
@@ -596,8 +595,8 @@ internal class Editing
 
         try
             {
-            Stream o_stream = File.OpenRead(result);
-            o_stream.Close();
+            Stream i_stream = File.OpenRead(result);
+            i_stream.Close();
             }
         catch (IOException e1)
             {

@@ -18,7 +18,7 @@ internal class Program
 
         bool append           = false;
         bool no_path          = NO_PATH;
-        bool quotation_marks      = false;
+        bool selected_directory_has_priority = false;
         bool which_table      = false;
 
         Guide    guide = new Guide();
@@ -31,7 +31,7 @@ internal class Program
         string   substitutes_list      = "";
         string   tmp_flag              = "";
         string   normal_character      = "⑳";
-        AcquireFromText afb 
+        AcquireFromText acquireFromText 
                       = new AcquireFromText
                           ("setting.txt", 
                            file_name,
@@ -41,14 +41,14 @@ internal class Program
                            substitutes_list,
                            no_path,
                            which_table);
-        afb.acquiring();
-        file_name            = afb.fileName();
-        binary_name          = afb.newName();
-        normal_character     = afb.normalCharacter();
-        substitute_character = afb.substituteCharacter();
-        substitutes_list     = afb.substitutesList();
-        no_path              = afb.noSearching();
-        which_table          = afb.whichTable();
+        acquireFromText.acquiring();
+        file_name            = acquireFromText.fileName();
+        binary_name          = acquireFromText.newName();
+        normal_character     = acquireFromText.normalCharacter();
+        substitute_character = acquireFromText.substituteCharacter();
+        substitutes_list     = acquireFromText.substitutesList();
+        no_path              = acquireFromText.noSearching();
+        which_table          = acquireFromText.whichTable();
 
         foreach (string a_line_of_codes in args)
             {
@@ -57,7 +57,7 @@ internal class Program
                 // "-q" becomes the third SearchTable argument, which makes the setting-file
                 // location take priority.
                 case "-q":
-                    quotation_marks = true;
+                    selected_directory_has_priority = true;
                     continue;
                 case "-d":
                     no_path         = true;
@@ -124,7 +124,7 @@ internal class Program
 
         Editing edit = new Editing();
         SearchTable s = new SearchTable(binary_name, no_path,
-                                        quotation_marks, which_table);
+                                        selected_directory_has_priority, which_table);
         // A non-empty list path selects the many-pairs edit. Exit code is 0 on success and 1 on
         // failure.
         bool      operation 

@@ -65,9 +65,9 @@ internal class SparseEUC
     /// </summary>
     public bool setting(SearchTable s)
     {
-        byte[] buffer     = new byte[EUC_KANJI_SIZE * 2];
+        byte[] buffer     = new byte[EUC_KANJI_SIZE * SJIS_KANJI_SIZE];
         int    start_number = 0;
-        int    toseki;
+        int    key;
 
         OpenCloseFunction[] openClose = new OpenCloseFunction[SEARCH_COUNT];
 
@@ -108,7 +108,7 @@ internal class SparseEUC
                         return false;
                         }
                     break;
-                case 4:
+                case SEARCH_COUNT_1:
                     System.Console.Error.Write("openClose[");
                     System.Console.Error.Write(n);
                     System.Console.Error.Write("]() error: ");
@@ -121,7 +121,7 @@ internal class SparseEUC
         
         for (int j = 1; j <= RECORD_COUNT; j++)
             {
-            if (input_stream.Read(buffer, 0, EUC_KANJI_SIZE * 2) < EUC_KANJI_SIZE * 2)
+            if (input_stream.Read(buffer, 0, EUC_KANJI_SIZE * SJIS_KANJI_SIZE) < EUC_KANJI_SIZE * SJIS_KANJI_SIZE)
                 {
                 input_stream.Close();
                 return false;
@@ -130,8 +130,8 @@ internal class SparseEUC
             // bytes.
             if (j < FIRST_KANJI) // 0x9f
                 {
-                toseki = buffer[0];
-                populated(toseki, 0, buffer[2]);
+                key = buffer[0];
+                populated(key, 0, buffer[2]);
                 }
             else
                 {
@@ -166,8 +166,8 @@ internal class SparseEUC
     /// </summary>
     public byte working(int index, int place)
     {
-        int   off_set = index * 3 + place;
-        byte  result  = (byte)0x00;
+        int   off_set = index * EUC_KANJI_SIZE_1 + place;
+        byte  result  = 0x00;
         try
             {
             result    = sparse[off_set];
@@ -177,12 +177,12 @@ internal class SparseEUC
             Error.handler(e1.ToString());
             System.Console.Write("sparse[] error: ");
             System.Console.WriteLine(off_set.ToString("X4"));
-            result    = (byte)ERROR_CODE;
+            result    = ERROR_CODE;
             }
         catch (Exception e2)
             {
             Error.handler(e2.ToString());
-            result    = (byte)ERROR_CODE;
+            result    = ERROR_CODE;
             }
         return result;
     }
@@ -191,10 +191,10 @@ internal class SparseEUC
         string result = EMPTY;
         try
         {
-        Stream is0 = File.OpenRead(SJIS_EUC_BIN);
+        Stream i_stream = File.OpenRead(SJIS_EUC_BIN);
 
         result = SJIS_EUC_BIN;
-        is0.Close();
+        i_stream.Close();
         }
         catch (IOException i)
         {
@@ -212,9 +212,9 @@ internal class SparseEUC
         string result = EMPTY;
         try 
         {
-        Stream is0 = File.OpenRead(C_SJIS_EUC_BIN);
+        Stream i_stream = File.OpenRead(C_SJIS_EUC_BIN);
         result = C_SJIS_EUC_BIN;
-        is0.Close();
+        i_stream.Close();
         }
         catch (IOException i)
         {
@@ -251,8 +251,7 @@ internal class SparseEUC
             if (setting_text == null)
                 break;
 
-            int nl = j;
-            switch (nl) 
+            switch (j) 
                 {
                 case 1:
                     result = setting_text;
@@ -282,8 +281,8 @@ internal class SparseEUC
             {
             try
                 {
-                Stream is0 = File.OpenRead(result);
-                is0.Close(); 
+                Stream i_stream = File.OpenRead(result);
+                i_stream.Close(); 
                 }
             catch (IOException i)
                 {
@@ -315,8 +314,8 @@ internal class SparseEUC
         result = programPath.Substring(0, j) + SJIS_EUC_BIN;
         try
             {
-            Stream o_stream = File.OpenRead(result);
-            o_stream.Close();
+            Stream i_stream = File.OpenRead(result);
+            i_stream.Close();
             }
         catch (IOException e1)
             {
