@@ -43,7 +43,6 @@ class AcquireFromText {
 	private char punctuation( String s, int q ){
       char character;
       char quote_mark = ',';
-      int string_length = s.Length;
       // A negative index or one past the end of s falls back to a comma rather than throwing.
       if( q < 0 ) return ',';
 
@@ -67,8 +66,8 @@ class AcquireFromText {
           case 'x' :
 		    // Takes the 'x' and the two hex digits after it as a three-character token.
 		    if( q + 3 > s.Length ) return ',';
-		    String wate = s.Substring(q,3);
-		    int number = 65535 & hexadecimal_to_integer(wate);
+		    String hexadecimal = s.Substring(q,3);
+		    int number = 65535 & hexadecimal_to_integer(hexadecimal);
             quote_mark = (char)number;
             return quote_mark;
           default : return ',';
@@ -150,12 +149,12 @@ class AcquireFromText {
   public bool acquiring(){
     bool not_error_occurred = true;
     // Code page 932 is Shift_JIS, so the parameter file may contain Japanese text.
-    System.Text.Encoding ascii = System.Text.Encoding.GetEncoding(932);
+    System.Text.Encoding shift_jis = System.Text.Encoding.GetEncoding(932);
     int order = 0;
     try{
       String characters;
       using StreamReader reader =
-          new StreamReader( parametersText, ascii );
+          new StreamReader( parametersText, shift_jis );
       while((characters = reader.ReadLine()) != null){
         characters = removeComments(characters);
         // The counter is 1 on the first line, so each case below matches the parameter file's line

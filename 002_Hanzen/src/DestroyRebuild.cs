@@ -46,9 +46,9 @@ internal class DestroyRebuild{
     combining_character = h;
     remove_separators = r;
 
-	Dividing SUT = new Dividing();
+	Dividing fields = new Dividing();
 	// pattern is built from the field count once per instance and is not read again in this class.
-	pattern = SUT.supplying_bits( field_count );
+	pattern = fields.supplying_bits( field_count );
   }
   /// <summary>
   /// Prints each line whose field count differs from the first line's; a file with no lines returns
@@ -65,14 +65,14 @@ internal class DestroyRebuild{
       // int constructor, whose argument order differs.
       if( field_count <= 255 ){
         byte c = (byte)field_count;
-        int difference, first_count;
+        int current_count, first_count;
         string line;
         line = reader.ReadLine();
         if( line == null ){ reader.Close(); return ERROR_CODE; }
         // One FieldsList is shared across all lines here, so each line overwrites the slots the
         // previous line filled.
-        FieldsList t = new FieldsList();
-        Dividing divide = new Dividing( t
+        FieldsList fields_list = new FieldsList();
+        Dividing divide = new Dividing( fields_list
                                       , separator
                                       , c
                                       , remove_separators );
@@ -80,12 +80,12 @@ internal class DestroyRebuild{
         first_count = divide.mapping_fields_list( line );
 
         while ((line = reader.ReadLine()) != null) {
-          divide = new Dividing( t
+          divide = new Dividing( fields_list
                                , separator
                                , c
                                , remove_separators );
-          difference = divide.mapping_fields_list( line );
-          if( difference != first_count ){
+          current_count = divide.mapping_fields_list( line );
+          if( current_count != first_count ){
             // Mismatched lines go to standard output, not to the error stream.
             System.Console.WriteLine( divide.unite( line, LISTED ) );
           }
@@ -94,21 +94,21 @@ internal class DestroyRebuild{
         string line;
         line = reader.ReadLine();
         if( line == null ){ reader.Close(); return ERROR_CODE; }
-        FieldsList t = new FieldsList();
-        Dividing divide = new Dividing( t
+        FieldsList fields_list = new FieldsList();
+        Dividing divide = new Dividing( fields_list
                                       , field_count
                                       , separator
                                       , remove_separators );
-        int difference
+        int current_count
           , first_count = divide.mapping_fields_list( line );
 
         while ((line = reader.ReadLine()) != null) {
-          divide = new Dividing( t
+          divide = new Dividing( fields_list
                                , field_count
                                , separator
                                , remove_separators );
-          difference = divide.mapping_fields_list( line );
-          if( difference != first_count ){
+          current_count = divide.mapping_fields_list( line );
+          if( current_count != first_count ){
             System.Console.WriteLine( divide.unite( line, LISTED ) );
           }
         }
@@ -198,8 +198,8 @@ internal class DestroyRebuild{
         byte c = (byte)field_count;
         while ((line = reader.ReadLine()) != null) {
           // A fresh FieldsList per line keeps fields from a previous line out of the current one.
-          FieldsList t = new FieldsList();
-          divide = new DividingEditing( t
+          FieldsList fields_list = new FieldsList();
+          divide = new DividingEditing( fields_list
 	                                  , separator
 		                              , c
 		                              , remove_separators
@@ -210,8 +210,8 @@ internal class DestroyRebuild{
         }
       }else{
         while ((line = reader.ReadLine()) != null) {
-          FieldsList t = new FieldsList();
-          divide = new DividingEditing( t
+          FieldsList fields_list = new FieldsList();
+          divide = new DividingEditing( fields_list
                                       , field_count
 		                              , separator
 		                              , remove_separators
@@ -241,7 +241,7 @@ internal class DestroyRebuild{
   public int selecting( int edited_field_number, char insert ){
 	Dividing divide;
 	ComboAppend combo_append = new ComboAppend( insert );
-	FieldsList Z;
+	FieldsList fields_list;
     int error_occurred = 0;
 	string line;
 	SparseKana sparse_kana = new SparseKana();
@@ -262,8 +262,8 @@ internal class DestroyRebuild{
 
       if( field_count <= 255 ){
 		while ((line = reader.ReadLine()) != null) {
-		  Z = new FieldsList();
-		  divide = new DividingEditing( Z
+		  fields_list = new FieldsList();
+		  divide = new DividingEditing( fields_list
 		                               , separator
 		                               , c
 		                               , remove_separators
@@ -274,8 +274,8 @@ internal class DestroyRebuild{
 		}
       }else{
 		while ((line = reader.ReadLine()) != null) {
-		  Z = new FieldsList();
-		  divide = new DividingEditing( Z
+		  fields_list = new FieldsList();
+		  divide = new DividingEditing( fields_list
 		                               , field_count
 		                               , separator
 		                               , remove_separators
@@ -333,8 +333,8 @@ internal class DestroyRebuild{
       if( field_count <= 255 ){
         byte c = (byte)field_count;
         while ((line = reader.ReadLine()) != null) {
-          FieldsList t = new FieldsList();
-          divide = new DividingRemoving( t
+          FieldsList fields_list = new FieldsList();
+          divide = new DividingRemoving( fields_list
 	                                  , separator
 		                              , c
 		                              , remove_separators
@@ -345,8 +345,8 @@ internal class DestroyRebuild{
         }
       }else{
         while ((line = reader.ReadLine()) != null) {
-          FieldsList t = new FieldsList();
-          divide = new DividingRemoving( t
+          FieldsList fields_list = new FieldsList();
+          divide = new DividingRemoving( fields_list
                                       , field_count
 		                              , separator
 		                              , remove_separators
@@ -376,7 +376,7 @@ internal class DestroyRebuild{
   public int selecting_LF( int edited_field_number ){
 	Dividing divide;
 	ComboAppend combo_append = new ComboAppend( '\n' );
-	FieldsList Z;
+	FieldsList fields_list;
     int error_occurred = 0;
 	string line;
 	SparseKana sparse_kana = new SparseKana();
@@ -398,8 +398,8 @@ internal class DestroyRebuild{
 
       if( field_count <= 255 ){
 		while ((line = reader.ReadLine()) != null) {
-		  Z = new FieldsList();
-		  divide = new DividingEditing( Z
+		  fields_list = new FieldsList();
+		  divide = new DividingEditing( fields_list
 		                               , separator
 		                               , c
 		                               , remove_separators
@@ -410,8 +410,8 @@ internal class DestroyRebuild{
 		}
       }else{
 		while ((line = reader.ReadLine()) != null) {
-		  Z = new FieldsList();
-		  divide = new DividingEditing( Z
+		  fields_list = new FieldsList();
+		  divide = new DividingEditing( fields_list
 		                               , field_count
 		                               , separator
 		                               , remove_separators
@@ -447,7 +447,7 @@ internal class DestroyRebuild{
   public int selecting_removing_LF( int edited_field_number ){
 	Dividing divide;
 	ComboAppend combo_append = new ComboAppend( '\n' );
-	FieldsList Z;
+	FieldsList fields_list;
     int error_occurred = 0;
 	string line;
 	SparseKana sparse_kana = new SparseKana();
@@ -467,8 +467,8 @@ internal class DestroyRebuild{
 		while (true) {
 		  line = reader.ReadLine();
 		  if(line == null) break;
-		  Z = new FieldsList();
-		  divide = new DividingRemoving( Z
+		  fields_list = new FieldsList();
+		  divide = new DividingRemoving( fields_list
 		                               , separator
 		                               , c
 		                               , remove_separators
@@ -479,8 +479,8 @@ internal class DestroyRebuild{
 		}
       }else{
         while((line = reader.ReadLine()) != null) {
-		  Z = new FieldsList();
-		  divide = new DividingRemoving( Z
+		  fields_list = new FieldsList();
+		  divide = new DividingRemoving( fields_list
 		                               , field_count
 		                               , separator
 		                               , remove_separators

@@ -29,7 +29,7 @@ namespace Hanzen
 		{
 		}
 
-		public Dividing(FieldsList f, char s, byte c, bool r) : this( f, (int)c, s, r )
+		public Dividing(FieldsList f, char s, byte c, bool r) : this( f, c, s, r )
 		{
 		}
 

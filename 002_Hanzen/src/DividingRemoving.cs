@@ -26,15 +26,15 @@ namespace Hanzen
 		private bool seion(int beginning, byte first_byte, byte second_byte)
 		{
 			bool positive = false;
-			int[] HIRAGANA_SEION = new int[]{ 0x834a, 0x834c, 0x834e, 0x8350, 0x8352, 0x8354, 0x8356, 0x8358, 0x835a, 0x835c, 0x835e, 0x8360, 0x8363, 0x8365, 0x8367, 0x836e, 0x8371, 0x8374, 0x8377, 0x837a };
+			int[] KATAKANA_SEION = new int[]{ 0x834a, 0x834c, 0x834e, 0x8350, 0x8352, 0x8354, 0x8356, 0x8358, 0x835a, 0x835c, 0x835e, 0x8360, 0x8363, 0x8365, 0x8367, 0x836e, 0x8371, 0x8374, 0x8377, 0x837a };
 
 			byte[] use_code   = new byte[2];
 			use_code[ 0 ]     = first_byte;
 			use_code[ 1 ]     = second_byte;
 			int large       = inverted( use_code );
 
-			for(int n = beginning;n < HIRAGANA_SEION.Length; n++) {
-				if( HIRAGANA_SEION[ n ] == large ) {
+			for(int n = beginning;n < KATAKANA_SEION.Length; n++) {
+				if( KATAKANA_SEION[ n ] == large ) {
 					positive = true;
 					break;
 				}
@@ -70,7 +70,7 @@ namespace Hanzen
 
 		private string replace_hankaku_with_zenkaku_except_dakuten(string field)
 		{
-			bool dakuten   = false;
+			bool lead_byte_held = false;
 			byte previous  = (byte)'@';
 			int high;
 			int point = 0;
@@ -85,11 +85,11 @@ namespace Hanzen
 				for( int j = 0; j < size; j++ ) {
 					high     = c[ j ];
 					// The byte after a held lead byte is copied with it as one two-byte character.
-					if( dakuten ) {
+					if( lead_byte_held ) {
 						temp[ point     ] = previous;
 						temp[ point + 1 ] = c[ j ];
 						point += EDIT_FUNCTION_FACTOR;
-						dakuten           = false;
+						lead_byte_held    = false;
 
 					} else if( high >= 0x81 && high <= 0xfc ) {
 						// Half-width kana from 0xA1 up to just before the voiced mark are mapped
@@ -100,7 +100,7 @@ namespace Hanzen
 							point += EDIT_FUNCTION_FACTOR;
 						} else if( high != KANA_DAKUTEN && high != KANA_HANDAKUTEN ) {
 							previous = c[ j ];
-							dakuten  = true;
+							lead_byte_held = true;
 						}
 
 					} else {

@@ -187,26 +187,26 @@ namespace Hanzen
 		/// </summary>
 		public int checkBufferSize(bool stop)
 		{
-			int badcode         = BUFFER_SIZE_ERROR;
+			int size            = BUFFER_SIZE_ERROR;
 			if( bufferSize >= 0 ) {
-				badcode         = bufferSize;
+				size            = bufferSize;
 			} else if( stop ) {
 				string bad      = string.Format( "checkBufferSize() error: {0:D}", bufferSize );
 				throw new Exception( bad );
 			}
-			return badcode;
+			return size;
 		}
 
 		public int checkLineCount(bool stop)
 		{
-			int badcode         = LINE_COUNT_ERROR;
+			int count           = LINE_COUNT_ERROR;
 			if( lineCount >= 0 ) {
-				badcode         = lineCount;
+				count           = lineCount;
 			} else if( stop ) {
 				string bad      = string.Format( "checkLineCount() error: {0:D}", lineCount );
 				throw new Exception( bad );
 			}
-			return badcode;
+			return count;
 		}
 
 		public int fieldCount()
@@ -221,18 +221,18 @@ namespace Hanzen
 		/// </summary>
 		public int maximumSpan()
 		{
-			int size, spanSize;
+			int b, spanSize;
 			int recordCount     = 0;
 			int point           = 0;
-			int lineLength, maximumSpanSize;
+			int spanLast, maximumSpanSize;
 			maximumSpanSize = 0;
-			lineLength = NOT_FOUND;
+			spanLast = NOT_FOUND;
 			carriageReturn = false;
 			newLineLength  = SEPARATOR_SIZE;
-			for( point = 0; point < bufferSize && lineLength == NOT_FOUND; point++ ) {
-				size = buffer[ point ];
+			for( point = 0; point < bufferSize && spanLast == NOT_FOUND; point++ ) {
+				b = buffer[ point ];
 
-				switch( size ) {
+				switch( b ) {
 				case '\n':
 					recordCount++;
 					if( carriageReturn ){
@@ -241,7 +241,7 @@ namespace Hanzen
 						maximumSpanSize = point + newLineLength; // bytes that contain '\n' at term
 					}
 					lineNumber  = recordCount;
-					lineLength  = point;
+					spanLast    = point;
 					break;
 				case '\r':
 					carriageReturn = true;
@@ -255,16 +255,16 @@ namespace Hanzen
             // point is already just past the first newline, because the loop above incremented it
             // before its condition failed.
             for( ; point < bufferSize; point++ ) { // second line onwards
-				size = buffer[ point ];
-				switch( size ) {
+				b = buffer[ point ];
+				switch( b ) {
 				case '\n':
 					recordCount++;
-					spanSize    = point - lineLength;
+					spanSize    = point - spanLast;
 					if( spanSize > maximumSpanSize ) {
 						maximumSpanSize = spanSize;
 						lineNumber  = recordCount;
 					}
-					lineLength  = point;
+					spanLast    = point;
 					break;
 				default:
 					break;
@@ -362,10 +362,10 @@ namespace Hanzen
 
 		public long fileSize()
 		{
-			long real         = FILE_ERROR;
+			long size         = FILE_ERROR;
 			try {
 				FileStream s      = new FileStream( fileName, FileMode.Open, FileAccess.Read );
-				real              = (long)s.Length;
+				size              = s.Length;
 				s.Close();
 			} catch( IOException e ) {
 				Console.Error.Write( "FileStream() error: " );
@@ -375,7 +375,7 @@ namespace Hanzen
 			} catch( Exception e ) {
 				Error.handler( e.ToString() );
 			}
-			return real;
+			return size;
 		}
 	}
 }

@@ -15,10 +15,10 @@ namespace Hanzen
 			int period   = name.LastIndexOf( "." );
 			if( period >= 0 ) {
 				period++;
-				string Extension = name.Substring( period );
-				if( "csv".CompareTo( Extension ) == 0 ) {
+				string extension = name.Substring( period );
+				if( "csv".CompareTo( extension ) == 0 ) {
 					equal = true;
-				} else if( "CSV".CompareTo( Extension ) == 0 ) {
+				} else if( "CSV".CompareTo( extension ) == 0 ) {
 					equal = true;
 				}
 			}
@@ -34,7 +34,6 @@ namespace Hanzen
 			char separator;
 			char quote = ',';
 			int mask;
-			int size = s.Length;
 
 			if( q < 0 ) {
 				return ',';
@@ -122,53 +121,53 @@ namespace Hanzen
 		{
 			Encoding.RegisterProvider( CodePagesEncodingProvider.Instance );
 
-			bool program_name   = true;
+			bool file_expected  = true;
 			bool check_extension = true;
 			bool detail_guide   = true;
-			bool ascendant_mode = true;
+			bool carriage_return = true;
 			bool combining_character = true;
-			bool parse_mode     = false;
-			bool result         = false;
-			bool recovery       = false;
-			bool remove_all     = false;
-			bool fast_texts     = false;
+			bool remove_separators = false;
+			bool counting       = false;
+			bool selected_directory_has_priority = false;
+			bool no_removing    = false;
+			bool no_searching   = false;
 			bool csv_extension  = false;
 			bool insert_break   = false;
-			bool edit_both      = false;
-			char bound          = '\0';
-			char line_feed      = ',';
-			Encoding enc0       = Encoding.GetEncoding( "euc-jp" );
-			Encoding enc1       = Encoding.GetEncoding( 932 );
-			Encoding enc        = enc1;
+			bool which_table    = false;
+			char insert         = '\0';
+			char separator      = ',';
+			Encoding euc_jp     = Encoding.GetEncoding( "euc-jp" );
+			Encoding shift_jis  = Encoding.GetEncoding( 932 );
+			Encoding enc        = shift_jis;
 			Encoding utf        = Encoding.UTF8;
 			Guide g             = new Guide();
 
 			int function_code   =  5;
 			int edited_field    =  1;
 			int service_status  =  0;
-			int pipe_height     = 3 * 1024;
+			int field_count     = 3 * 1024;
 
 			string binary_name  = "Hankaku~Zenkaku_katakana.bin";
 			string file_name    = "";
 			string output_text  = "Hanzen.txt";
 
-			AcquireFromText dr = new AcquireFromText( "hanzense.txt", file_name, output_text, binary_name, edited_field, bound, line_feed, ascendant_mode, check_extension, combining_character, remove_all, fast_texts, edit_both );
-			dr.acquiring();
-			file_name       = dr.fileName();
-			output_text     = dr.newName();
-			binary_name     = dr.binaryName();
-			edited_field    = dr.editedFieldNumber();
-			line_feed       = dr.separated();
-			ascendant_mode  = dr.carriageReturn();
-			check_extension = dr.checkExtension();
-			combining_character = dr.combiningCharacter();
-			remove_all           = dr.noRemoving();
-			fast_texts           = dr.noSearching();
-			edit_both            = dr.whichTable();
-			bound                = dr.inserted();
+			AcquireFromText acquireFromText = new AcquireFromText( "hanzense.txt", file_name, output_text, binary_name, edited_field, insert, separator, carriage_return, check_extension, combining_character, no_removing, no_searching, which_table );
+			acquireFromText.acquiring();
+			file_name       = acquireFromText.fileName();
+			output_text     = acquireFromText.newName();
+			binary_name     = acquireFromText.binaryName();
+			edited_field    = acquireFromText.editedFieldNumber();
+			separator       = acquireFromText.separated();
+			carriage_return = acquireFromText.carriageReturn();
+			check_extension = acquireFromText.checkExtension();
+			combining_character = acquireFromText.combiningCharacter();
+			no_removing          = acquireFromText.noRemoving();
+			no_searching         = acquireFromText.noSearching();
+			which_table          = acquireFromText.whichTable();
+			insert               = acquireFromText.inserted();
 			// A non-NUL inserted character from the settings file turns on break insertion, even
 			// with no -b or -m switch.
-			if( bound == '\0' ) {
+			if( insert == '\0' ) {
 				insert_break     = false;
 			} else {
 				insert_break     = true;
@@ -181,28 +180,28 @@ namespace Hanzen
 			foreach( string word in args ) {
 				switch( word ) {
 				case "-t":
-					result = true;
+					counting = true;
 					continue;
 				case "-a":
-					recovery = true;
+					selected_directory_has_priority = true;
 					continue;
 				case "-CRLF":
-					ascendant_mode = true;
+					carriage_return = true;
 					continue;
 				case "-x-":
 					check_extension = false;
 					continue;
 				case "-L-":
-					ascendant_mode = true;
+					carriage_return = true;
 					continue;
 				case "-y":
-					remove_all = true;
+					no_removing = true;
 					continue;
 				case "-d":
-					fast_texts = true;
+					no_searching = true;
 					continue;
 				case "-u":
-					enc = enc0;
+					enc = euc_jp;
 					continue;
 				// The version and help switches exit at once, so switches after them are never
 				// read.
@@ -211,27 +210,27 @@ namespace Hanzen
 					Environment.Exit( service_status );
 					continue;
 				case "-L":
-					ascendant_mode = false;
+					carriage_return = false;
 					continue;
 				case "-LF":
-					ascendant_mode = false;
+					carriage_return = false;
 					continue;
 				// -m also swaps the separator to a carriage return and the inserted character to a
 				// line feed.
 				case "-m":
-					bound       = '\n';
+					insert      = '\n';
 					insert_break     = true;
-					line_feed   = '\r';
+					separator   = '\r';
 					continue;
 				case "-c-":
 					combining_character = false;
 					function_code = 6;
 					continue;
 				case "-q":
-					parse_mode  = true;
+					remove_separators = true;
 					continue;
 				case "-w":
-					edit_both    = true;
+					which_table  = true;
 					continue;
 				case "-U":
 					detail_guide = false;
@@ -252,23 +251,23 @@ namespace Hanzen
 				// These prefix checks run only for words that matched no exact case above, so "-b"
 				// followed by text is parsed by punctuation from index 2.
 				if( word.IndexOf( "-b" ) == 0 ) {
-					bound       = punctuation( word, 2 );
+					insert      = punctuation( word, 2 );
 					insert_break     = true;
 					continue;
 				}
 
-				// A malformed -f number resets the buffer height to 3 KB and then falls through to
+				// A malformed -f number resets the field count to 3 * 1024 and then falls through to
 				// the later checks, where the word may end up taken as a file name.
 				if( word.IndexOf( "-f" ) == 0 ) {
 					Numbered value1 = new Numbered( word );
-					pipe_height     = value1.number();
+					field_count     = value1.number();
 					if( "-f".CompareTo( value1.parameter() ) == 0 ) {
-						if( pipe_height == -1 ) {
-							pipe_height = 3 * 1024;
+						if( field_count == -1 ) {
+							field_count = 3 * 1024;
 						}
 						continue;
 					} else {
-						pipe_height = 3 * 1024;
+						field_count = 3 * 1024;
 					}
 				}
 
@@ -313,23 +312,22 @@ namespace Hanzen
 				// The first word that is not a switch is the input file name, and every later one
 				// overwrites the output name.
 				if( word.IndexOf( "-s" ) == 0 ) {
-					line_feed       = punctuation( word, 2 );
-				} else if( program_name ) {
+					separator       = punctuation( word, 2 );
+				} else if( file_expected ) {
 					file_name       = word;
-					program_name    = false;
+					file_expected   = false;
 					continue;
 				} else {
 					output_text     = word;
 				}
 			}
 
-			SearchTable s = new SearchTable( binary_name, fast_texts, recovery, edit_both );
+			SearchTable s = new SearchTable( binary_name, no_searching, selected_directory_has_priority, which_table );
 			// With no file name, standard input is processed and the process exits here, so the
 			// file-based checks below never run for piped input.
-			int status = file_name.Length;
-			if( status == 0 ) {
-				StandardInput pass = new StandardInput( s, pipe_height, line_feed, combining_character, parse_mode );
-				if( result ) {
+			if( file_name.Length == 0 ) {
+				StandardInput pass = new StandardInput( s, field_count, separator, combining_character, remove_separators );
+				if( counting ) {
 					service_status = pass.standard_input_counting();
 					Environment.Exit( service_status );
 				}
@@ -363,26 +361,26 @@ namespace Hanzen
 			if( check_extension ) {
 				csv_extension = extensionEqualsCSV( file_name );
 				if( csv_extension ) {
-					line_feed = ',';
+					separator = ',';
 				}
 			}
 
-			if( result ) {
-				DestroyRebuild counter = new DestroyRebuild( enc, s, file_name, output_text, pipe_height, line_feed, combining_character, parse_mode );
+			if( counting ) {
+				DestroyRebuild counter = new DestroyRebuild( enc, s, file_name, output_text, field_count, separator, combining_character, remove_separators );
 				service_status = counter.counting();
 			} else if( insert_break ) {
 				// Output goes first to binary.tmp and is renamed afterwards. The rename is skipped
 				// when that name equals the default "Hanzen.txt", which it never does here.
 				string output_text2 = output_text;
 				output_text = "binary.tmp";
-				DestroyRebuild selecter1 = new DestroyRebuild( enc, s, file_name, output_text, pipe_height, line_feed, combining_character, parse_mode );
-				service_status = selecter1.selecting( edited_field, bound );
+				DestroyRebuild selecter1 = new DestroyRebuild( enc, s, file_name, output_text, field_count, separator, combining_character, remove_separators );
+				service_status = selecter1.selecting( edited_field, insert );
 				if( output_text != "Hanzen.txt" ) {
-					selecter1.renameBinaryFile( output_text2, remove_all );
+					selecter1.renameBinaryFile( output_text2, no_removing );
 				}
 			} else {
-				DestroyRebuild selecter2 = new DestroyRebuild( enc, s, file_name, output_text, pipe_height, line_feed, combining_character, parse_mode );
-				if( ascendant_mode ) {
+				DestroyRebuild selecter2 = new DestroyRebuild( enc, s, file_name, output_text, field_count, separator, combining_character, remove_separators );
+				if( carriage_return ) {
 					switch( function_code ) {
 					case  5:
 						service_status = selecter2.selecting( edited_field );

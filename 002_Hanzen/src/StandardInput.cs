@@ -97,7 +97,7 @@ namespace Hanzen
 		private string pattern;
 
 		/// <summary>
-		/// c is the buffer height from -f and also decides the field-width path: values up to 255
+		/// c is the field count from -f and also decides the field-width path: values up to 255
 		/// use the byte-width Dividing constructors.
 		/// </summary>
 		public StandardInput(SearchTable searchTable, int c, char p, bool h, bool r)
@@ -120,40 +120,40 @@ namespace Hanzen
 			byte      width;
 			int       countLine, normalCount;
 			Dividing  piece;
-			FieldsList cots;
+			FieldsList fields_list;
 			int      statusCode   = 0;
 
 			try {
 				if( field_count <= 255 ) {
 					width                = (byte)field_count;
-					string lineCount     = Console.ReadLine();
-					if( lineCount == null ) { return ERROR_CODE; }
-					cots               = new FieldsList();
-					piece              = new Dividing( cots, separator, width, remove_separators );
-					normalCount        = piece.mapping_fields_list( lineCount );
+					string line          = Console.ReadLine();
+					if( line == null ) { return ERROR_CODE; }
+					fields_list        = new FieldsList();
+					piece              = new Dividing( fields_list, separator, width, remove_separators );
+					normalCount        = piece.mapping_fields_list( line );
 					while(true) {
-						lineCount     = Console.ReadLine();
-						if( lineCount == null ) { break; }
-						piece = new Dividing( cots, separator, width, remove_separators );
-						countLine   = piece.mapping_fields_list( lineCount );
+						line          = Console.ReadLine();
+						if( line == null ) { break; }
+						piece = new Dividing( fields_list, separator, width, remove_separators );
+						countLine   = piece.mapping_fields_list( line );
 						if( countLine != normalCount ) {
-							Console.WriteLine( piece.unite( lineCount, LISTED ) );
+							Console.WriteLine( piece.unite( line, LISTED ) );
 						}
 					}
 
 				} else {
-					string lineCount     = Console.ReadLine();
-					if( lineCount == null ) { return ERROR_CODE; }
-					cots               = new FieldsList();
-					piece              = new Dividing( cots, field_count, separator, remove_separators );
-					normalCount        = piece.mapping_fields_list( lineCount );
+					string line          = Console.ReadLine();
+					if( line == null ) { return ERROR_CODE; }
+					fields_list        = new FieldsList();
+					piece              = new Dividing( fields_list, field_count, separator, remove_separators );
+					normalCount        = piece.mapping_fields_list( line );
 					while(true) {
-						lineCount     = Console.ReadLine();
-						if( lineCount == null ) { break; }
-						piece   = new Dividing( cots, field_count, separator, remove_separators );
-						countLine     = piece.mapping_fields_list( lineCount );
+						line          = Console.ReadLine();
+						if( line == null ) { break; }
+						piece   = new Dividing( fields_list, field_count, separator, remove_separators );
+						countLine     = piece.mapping_fields_list( line );
 						if( countLine != normalCount ) {
-							Console.WriteLine( piece.unite( lineCount, LISTED ) );
+							Console.WriteLine( piece.unite( line, LISTED ) );
 						}
 					}
 				}
@@ -178,9 +178,9 @@ namespace Hanzen
 		{
 			byte      width;
 			Dividing  piece;
-			FieldsList cots;
+			FieldsList fields_list;
 			int      statusCode   = 0;
-			string   lineCount;
+			string   line;
 			SparseKana kana        = new SparseKana();
 
 			if( ! kana.setting( s ) ) {
@@ -194,21 +194,21 @@ namespace Hanzen
 				if( field_count <= 255 ) {
 					width   = (byte)field_count;
 					while(true) {
-						lineCount     = Console.ReadLine();
-						if( lineCount == null ) { break; }
-						cots    = new FieldsList();
-						piece   = new DividingEditing( cots, separator, width, remove_separators, kana );
-						piece.editing( lineCount, edited_field_number );
-						Console.WriteLine( piece.unite( lineCount, LISTED ) );
+						line          = Console.ReadLine();
+						if( line == null ) { break; }
+						fields_list = new FieldsList();
+						piece   = new DividingEditing( fields_list, separator, width, remove_separators, kana );
+						piece.editing( line, edited_field_number );
+						Console.WriteLine( piece.unite( line, LISTED ) );
 					}
 				} else {
 					while(true) {
-						lineCount     = Console.ReadLine();
-						if( lineCount == null ) { break; }
-						cots    = new FieldsList();
-						piece   = new DividingEditing( cots, field_count, separator, remove_separators, kana );
-						piece.editing( lineCount, edited_field_number );
-						Console.WriteLine( piece.unite( lineCount, LISTED ) );
+						line          = Console.ReadLine();
+						if( line == null ) { break; }
+						fields_list = new FieldsList();
+						piece   = new DividingEditing( fields_list, field_count, separator, remove_separators, kana );
+						piece.editing( line, edited_field_number );
+						Console.WriteLine( piece.unite( line, LISTED ) );
 					}
 				}
 
@@ -228,9 +228,9 @@ namespace Hanzen
 		{
 			byte      width;
 			Dividing  piece;
-			FieldsList cots;
+			FieldsList fields_list;
 			int      statusCode   = 0;
-			string   lineCount;
+			string   line;
 			SparseKana kana        = new SparseKana();
 
 			if( ! kana.setting( s ) ) {
@@ -244,21 +244,21 @@ namespace Hanzen
 				if( field_count <= 255 ) {
 					width   = (byte)field_count;
 					while(true) {
-						lineCount     = Console.ReadLine();
-						if( lineCount == null ) { break; }
-						cots    = new FieldsList();
-						piece   = new DividingRemoving( cots, separator, width, remove_separators, kana );
-						piece.editing( lineCount, edited_field_number );
-						Console.WriteLine( piece.unite( lineCount, LISTED ) );
+						line          = Console.ReadLine();
+						if( line == null ) { break; }
+						fields_list = new FieldsList();
+						piece   = new DividingRemoving( fields_list, separator, width, remove_separators, kana );
+						piece.editing( line, edited_field_number );
+						Console.WriteLine( piece.unite( line, LISTED ) );
 					}
 				} else {
 					while(true) {
-						lineCount     = Console.ReadLine();
-						if( lineCount == null ) { break; }
-						cots    = new FieldsList();
-						piece   = new DividingRemoving( cots, field_count, separator, remove_separators, kana );
-						piece.editing( lineCount, edited_field_number );
-						Console.WriteLine( piece.unite( lineCount, LISTED ) );
+						line          = Console.ReadLine();
+						if( line == null ) { break; }
+						fields_list = new FieldsList();
+						piece   = new DividingRemoving( fields_list, field_count, separator, remove_separators, kana );
+						piece.editing( line, edited_field_number );
+						Console.WriteLine( piece.unite( line, LISTED ) );
 					}
 				}
 
