@@ -33,12 +33,10 @@ namespace Narfi
 			separator = s;
 			remove_separators = r;	// duplicated separator's removal.
 			way_of_arranging = w;	// field reversions.
-			int a_byte = 0xFF & a;
-			ascii = (char)a_byte;
+			ascii = (char)(0xFF & a);
 			// Without a '0' in the pattern, every field is kept and the pattern is not passed to
 			// Dividing.
-			int clear = pattern.IndexOf (CLEAR);
-			full_house = (clear >= 0 ? false : true);
+			full_house = pattern.IndexOf (CLEAR) < 0;
 
         }
 		/// <summary>
@@ -51,7 +49,7 @@ namespace Narfi
 			int returning_number = 0;
 			try {
 				byte each_field_count;
-				int fields_of_get, fields_of_put;
+				int first_count, current_count;
 				string fields;
 				StreamReader original_file = new StreamReader (file_name, encoded);
 				// A field_count of 255 or less selects the Dividing overloads that take a byte;
@@ -67,15 +65,15 @@ namespace Narfi
 					// the previous one's slots.
 					FieldsList fields_list = new FieldsList();
 					Dividing dividing_fields = new Dividing (fields_list, separator, each_field_count, remove_separators);
-					fields_of_get = dividing_fields.mapping_fields_list (fields);
+					first_count = dividing_fields.mapping_fields_list (fields);
 					while (true) {
 						fields = original_file.ReadLine();
 						if (fields == null) {
 							break;
 						}
 						dividing_fields = new Dividing (fields_list, separator, each_field_count, remove_separators);
-						fields_of_put = dividing_fields.mapping_fields_list (fields);
-						if (fields_of_put != fields_of_get) {
+						current_count = dividing_fields.mapping_fields_list (fields);
+						if (current_count != first_count) {
 							Console.WriteLine (dividing_fields.unite (fields, LISTED));
 						}
                     }
@@ -88,15 +86,15 @@ namespace Narfi
 					}
 					FieldsList fields_list = new FieldsList();
 					Dividing dividing_fields = new Dividing (fields_list, field_count, separator, remove_separators);
-					fields_of_get = dividing_fields.mapping_fields_list (fields);
+					first_count = dividing_fields.mapping_fields_list (fields);
 					while (true) {
 						fields = original_file.ReadLine();
 						if (fields == null) {
 							break;
 						}
 						dividing_fields = new Dividing (fields_list, field_count, separator, remove_separators);
-						fields_of_put = dividing_fields.mapping_fields_list (fields);
-						if (fields_of_put != fields_of_get) {
+						current_count = dividing_fields.mapping_fields_list (fields);
+						if (current_count != first_count) {
 							Console.WriteLine (dividing_fields.unite (fields, LISTED));
 						}
 					}
@@ -372,8 +370,8 @@ namespace Narfi
 				Stream separated_file = File.OpenWrite (new_name);
 				// Encoding.GetBytes writes no preamble, so this output carries no byte order mark,
 				// unlike the StreamWriter variants.
-				byte[] togetherness = encoded.GetBytes (combo.built());
-				separated_file.Write (togetherness, 0, togetherness.Length);
+				byte[] joined = encoded.GetBytes (combo.built());
+				separated_file.Write (joined, 0, joined.Length);
 				separated_file.Close();
 			} catch (IOException e) {
 				Error.handler (e.ToString());
@@ -612,8 +610,8 @@ namespace Narfi
 				original_file.Close();
 				File.Delete (new_name);
 				Stream separated_file = File.OpenWrite (new_name);
-				byte[] togetherness = encoded.GetBytes (combo.built());
-				separated_file.Write (togetherness, 0, togetherness.Length);
+				byte[] joined = encoded.GetBytes (combo.built());
+				separated_file.Write (joined, 0, joined.Length);
 				separated_file.Close();
 			} catch (IOException e) {
 				Error.handler (e.ToString());
@@ -665,8 +663,8 @@ namespace Narfi
 				original_file.Close();
 				File.Delete (new_name);
 				Stream separated_file = File.OpenWrite (new_name);
-				byte[] togetherness = encoded.GetBytes (combo.built());
-				separated_file.Write (togetherness, 0, togetherness.Length);
+				byte[] joined = encoded.GetBytes (combo.built());
+				separated_file.Write (joined, 0, joined.Length);
 				separated_file.Close();
 			} catch (IOException e) {
 				Error.handler (e.ToString());
@@ -718,8 +716,8 @@ namespace Narfi
 				original_file.Close();
 				File.Delete (new_name);
 				Stream separated_file = File.OpenWrite (new_name);
-				byte[] togetherness = encoded.GetBytes (combo.built());
-				separated_file.Write (togetherness, 0, togetherness.Length);
+				byte[] joined = encoded.GetBytes (combo.built());
+				separated_file.Write (joined, 0, joined.Length);
 				separated_file.Close();
 			} catch (IOException e) {
 				Error.handler (e.ToString());
@@ -771,8 +769,8 @@ namespace Narfi
 				original_file.Close();
 				File.Delete (new_name);
 				Stream separated_file = File.OpenWrite (new_name);
-				byte[] togetherness = encoded.GetBytes (combo.built());
-				separated_file.Write (togetherness, 0, togetherness.Length);
+				byte[] joined = encoded.GetBytes (combo.built());
+				separated_file.Write (joined, 0, joined.Length);
 				separated_file.Close();
 			} catch (IOException e) {
 				Error.handler (e.ToString());
@@ -824,8 +822,8 @@ namespace Narfi
 				original_file.Close();
 				File.Delete (new_name);
 				Stream separated_file = File.OpenWrite (new_name);
-				byte[] togetherness = encoded.GetBytes (combo.built());
-				separated_file.Write (togetherness, 0, togetherness.Length);
+				byte[] joined = encoded.GetBytes (combo.built());
+				separated_file.Write (joined, 0, joined.Length);
 				separated_file.Close();
 			} catch (IOException e) {
 				Error.handler (e.ToString());

@@ -30,13 +30,13 @@ namespace Narfi
 		public Dividing ()
 		{
 		}
-		public Dividing (FieldsList f, char s, byte c, bool r) : this (f, null, (int)c, s, r)
+		public Dividing (FieldsList f, char s, byte c, bool r) : this (f, null, c, s, r)
 		{
 		}
 		public Dividing (FieldsList f, int c, char s, bool r) : this (f, null, c, s, r)
 		{
 		}
-		public Dividing (FieldsList f, string p, char s, byte c, bool r) : this (f, p, (int)c, s, r)
+		public Dividing (FieldsList f, string p, char s, byte c, bool r) : this (f, p, c, s, r)
 		{
 		}
 		/// <summary>

@@ -273,8 +273,8 @@ namespace Narfi {
       int count = 0;
       int current;
       int span;
-      int skip = 0;
-      int value = NOT_FOUND;
+      int spanMaximum = 0;
+      int spanLast = NOT_FOUND;
 
       // A carriage return seen before the first line feed marks the file as CRLF, and the
       // constructor uses this to size the line ending.
@@ -283,7 +283,7 @@ namespace Narfi {
       current = 0;
 
       while (current < bufferSize) {
-        if (value != NOT_FOUND) {
+        if (spanLast != NOT_FOUND) {
           break;
         }
         int b = buffer[current];
@@ -293,13 +293,13 @@ namespace Narfi {
           if (carriageReturn) {
             // Both branches give current + 1, so the first span includes its line ending. For
             // "ab\r\n" the span is 4, and the constructor then subtracts 2.
-            skip = current - 1 + newLineLength;
+            spanMaximum = current - 1 + newLineLength;
           }
           else {
-            skip = current + newLineLength;
+            spanMaximum = current + newLineLength;
           }
           lineNumber = count;
-          value = current;
+          spanLast = current;
           break;
         }
         case '\r': {
@@ -317,20 +317,20 @@ namespace Narfi {
         int c = buffer[current];
         if (c == '\n') {
           count = count + 1;
-          span = current - value;
+          span = current - spanLast;
           // Strictly greater, so on a tie the earliest longest line keeps its line number.
-          if (span > skip) {
-            skip = span;
+          if (span > spanMaximum) {
+            spanMaximum = span;
             lineNumber = count;
           }
-          value = current;
+          spanLast = current;
         }
         current++;
       }
 
       // Trailing bytes after the last line feed are not counted as a line.
       lineCount = count;
-      return skip;
+      return spanMaximum;
     }
 
     /// <summary>
@@ -341,9 +341,9 @@ namespace Narfi {
       int count = 0;
       int current;
       int span;
-      int skip = 0;
-      int value = NOT_FOUND;
-      int[] v = new int [2];
+      int spanMaximum = 0;
+      int spanLast = NOT_FOUND;
+      int[] spanLength = new int [2];
 
       for (current = 0; current < size; current++) {
         int c = buffer[current];
@@ -351,11 +351,11 @@ namespace Narfi {
           count = count + 1;
           // The first field is measured from byte 0, so its span includes the separator, just like
           // the later spans.
-          skip = current + 1;
-          value = current;
+          spanMaximum = current + 1;
+          spanLast = current;
           // The scan restarts just past the first separator, so the second loop does not count it
           // twice.
-          current = value + 1;
+          current = spanLast + 1;
           break;
         }
       }
@@ -364,18 +364,18 @@ namespace Narfi {
         int c = buffer[current];
         if (c == separator) {
           count = count + 1;
-          span = current - value;
-          if (span > skip) {
-            skip = span;
+          span = current - spanLast;
+          if (span > spanMaximum) {
+            spanMaximum = span;
           }
-          value = current;
+          spanLast = current;
         }
         current++;
       }
 
-      v [0] = skip;
-      v [1] = count;
-      return v;
+      spanLength [0] = spanMaximum;
+      spanLength [1] = count;
+      return spanLength;
     }
 
     //

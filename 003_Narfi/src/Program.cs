@@ -43,7 +43,6 @@ namespace Narfi
             char delimiter = ',';
 
             int result;
-            int i = s.Length;
             if(q < 0)
             {
                 return ',';
@@ -87,14 +86,14 @@ namespace Narfi
                     // The hex form takes three characters, 'x' plus two digits, to match the
                     // three-character entries of the lookup table.
                     case 'x':
-                        string teken;
+                        string hexadecimal;
                         if(q + 3 > s.Length)
                         {
                             return ',';
                         }
-                        teken = s.Substring(q, 3);
+                        hexadecimal = s.Substring(q, 3);
                         // The mask keeps the result within the 16-bit range of a char.
-                        result = 65535 & hexadecimal_to_integer(teken);
+                        result = 65535 & hexadecimal_to_integer(hexadecimal);
                         delimiter = (char)result;
                         return delimiter;
                     default:
@@ -152,10 +151,10 @@ namespace Narfi
             bool counting = false;   // -f
             bool isCSV = false;
             bool file_expected = true; //最初の引数は入力ファイル名
-            bool parallel = false;   // -q
-            bool inner = false;      // -r
-            bool by_pass = false;    // -p
-            bool parallel_execution = false; // -i
+            bool remove_separators = false; // -q
+            bool way_of_arranging = false;  // -r
+            bool substituted = false;       // -p
+            bool picking = false;           // -i
             char kigo = '_';         //迂回符号
             char delimiter = ',';    //一字データの区切り文字
 
@@ -165,7 +164,7 @@ namespace Narfi
             Encoding code = shiftjis;
             Encoding utf8 = Encoding.UTF8;
 
-            Guide infomation = new Guide();
+            Guide guide = new Guide();
 
             int n = 1;
             int kind = 0;       //処理の種類/-e,-n,-o,-k,-d
@@ -185,7 +184,7 @@ namespace Narfi
             string fillBits = backup;
             string given;
 
-            string logName = "";  //入力ファイルの名称
+            string file_name = "";  //入力ファイルの名称
             string output = "Narfi.txt"; //出力ファイルの名称
 
             // Options are handled in the order given, so a later option overrides an earlier one
@@ -217,13 +216,13 @@ namespace Narfi
                         code = euc;
                         continue;
                     case "-p":
-                        by_pass = true;
+                        substituted = true;
                         continue;
                     case "-q":
-                        parallel = true;
+                        remove_separators = true;
                         continue;
                     case "-r":
-                        inner = true;
+                        way_of_arranging = true;
                         continue;
                     case "-8":
                         outputCRLF = false;
@@ -231,13 +230,13 @@ namespace Narfi
                         continue;
 
                     case "-VC":
-                        select = infomation.versionGuide(1.04, true);
+                        select = guide.versionGuide(1.04, true);
                         // Exit ends the process here, so nothing after the version output runs.
                         Environment.Exit(select);
                         continue;
 
                     case "-V":
-                        select = infomation.versionGuide(1.04, false);
+                        select = guide.versionGuide(1.04, false);
                         Environment.Exit(select);
                         continue;
                 }
@@ -399,20 +398,20 @@ namespace Narfi
                             {
                                 pick_start_s = pick_start;
                                 pick_after_s = pick_after;
-                                parallel_execution = true;
+                                picking = true;
                             }
                             else /*反対*/
                             {
                                 pick_start_s = pick_after;
                                 pick_after_s = pick_start;
-                                parallel_execution = true;
+                                picking = true;
                             }
                             continue;
                         }
                     }
                     pick_start = 0;
                     pick_after = 1;
-                    parallel_execution = false;
+                    picking = false;
                 }
 
                 if (s.IndexOf("-o") == 0)
@@ -477,7 +476,7 @@ namespace Narfi
                 // names the output, and the last one wins.
                 if (file_expected != false)
                 {
-                    logName = s;
+                    file_name = s;
                     file_expected = false;
                     continue;
                 }
@@ -487,19 +486,19 @@ namespace Narfi
 
             // -i replaces the fill bits with ones built from the range, so it overrides any -b
             // value.
-            if (parallel_execution) /* 「-i」オプション */
+            if (picking) /* 「-i」オプション */
             {
                 fillBits = division.surge_of_set_bits(surge, pick_start_s, pick_after_s);
             }
 
-            n = logName.Length;
+            n = file_name.Length;
             // With no input file name, standard input is read and the process exits at the end of
             // this block, so the file path below never runs for it.
             if (n == 0)
             {
                 StandardInput reader;
 
-                reader = new StandardInput(code, fillBits, surge, kigo, delimiter, parallel, inner);
+                reader = new StandardInput(code, fillBits, surge, kigo, delimiter, remove_separators, way_of_arranging);
 
                 // The column decides the mode here: a zero column means plain output or counting,
                 // whatever kind holds.
@@ -537,7 +536,7 @@ namespace Narfi
                             break;
 
                         case 5:
-                            { select = reader.standard_input_output_except_dakuten(code_start, by_pass); }
+                            { select = reader.standard_input_output_except_dakuten(code_start, substituted); }
                             break;
 
                     }
@@ -549,7 +548,7 @@ namespace Narfi
             {  /* file output stream */
                 Line line;
 
-                line = new Line(code, logName);
+                line = new Line(code, file_name);
 
                 try
                 {
@@ -566,7 +565,7 @@ namespace Narfi
                 // A .csv or .CSV extension forces a comma delimiter, overriding -s.
                 if (extensionCSV)
                 {
-                    isCSV = extensionEqualsCSV(logName);
+                    isCSV = extensionEqualsCSV(file_name);
                     if (isCSV)
                     {
                         delimiter = ',';
@@ -575,7 +574,7 @@ namespace Narfi
 
                 {
                     DestroyRebuild instance;
-                    instance = new DestroyRebuild(code, logName, output, fillBits, surge, kigo, delimiter, parallel, inner);
+                    instance = new DestroyRebuild(code, file_name, output, fillBits, surge, kigo, delimiter, remove_separators, way_of_arranging);
 
                     // -f counting takes priority over the line-ending choice when no column is
                     // set.
@@ -615,7 +614,7 @@ namespace Narfi
                                     { select = instance.selecting_abolishing(code_start); }
                                     break;
                                 case 5:
-                                    { select = instance.selecting_except_dakuten(code_start, by_pass); }
+                                    { select = instance.selecting_except_dakuten(code_start, substituted); }
                                     break;
                             }
                         }
@@ -636,7 +635,7 @@ namespace Narfi
                                     { select = instance.selecting_abolishing_LF(code_start); }
                                     break;
                                 case 5:
-                                    { select = instance.selecting_except_dakuten_LF(code_start, by_pass); }
+                                    { select = instance.selecting_except_dakuten_LF(code_start, substituted); }
                                     break;
                             }
                         }

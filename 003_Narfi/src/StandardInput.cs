@@ -31,21 +31,19 @@ namespace Narfi {
             way_of_arranging = w;
             // Only the low eight bits of the replacement character are kept, so for example U+0141
             // becomes U+0041. Characters above U+00FF therefore lose their high byte.
-            int bit = (int)(255 & a);
-            ascii = (char)(bit);
-            int number = pattern.IndexOf ( CLEAR );
+            ascii = (char)(255 & a);
             // Field selection is used only when the pattern contains the character "0". Without
             // one, every line is written with all of its fields.
-            full_house = ( number >= 0 ) ? false : true;
+            full_house = pattern.IndexOf ( CLEAR ) < 0;
         }
 
         public int standard_input_counting () {
             byte covered_count;
-            int  field_number, odd_number;
+            int  current_count, first_count;
             int  finished                  = 0;
             Dividing processor;
             FieldsList  list;
-            string reader;
+            string line;
 
             try {
                 // Counts of 255 or less fit in a byte and use the byte-count constructors. Larger
@@ -56,9 +54,9 @@ namespace Narfi {
 
                     // The first line sets the reference field count, and it is never echoed. Empty
                     // input returns -1 before any processing starts.
-                    reader = Console.ReadLine();
+                    line = Console.ReadLine();
 
-                    if ( reader == null ) {
+                    if ( line == null ) {
                         return ERROR_CODE;
                     }
 
@@ -68,12 +66,12 @@ namespace Narfi {
 
                     // The reference count comes from the first line only. Each later line is
                     // compared with it, not with the line before.
-                    odd_number = processor.mapping_fields_list ( reader );
+                    first_count = processor.mapping_fields_list ( line );
 
                     while ( true ) {
-                        reader = Console.ReadLine ();
+                        line = Console.ReadLine ();
 
-                        if ( reader == null ) {
+                        if ( line == null ) {
                             break;
                         }
 
@@ -82,18 +80,18 @@ namespace Narfi {
                         processor    = new Dividing ( list, separator,
                                                       covered_count,
                                                       remove_separators );
-                        field_number = processor.mapping_fields_list ( reader );
+                        current_count = processor.mapping_fields_list ( line );
                         // Only lines whose field count differs from the first line are printed.
                         // Matching lines produce no output at all.
-                        if ( field_number != odd_number ) {
+                        if ( current_count != first_count ) {
                             Console.WriteLine ( processor
-                                                .unite ( reader, LISTED ) );
+                                                .unite ( line, LISTED ) );
                         }
                     }
 
                 } else {
-                    reader = Console.ReadLine ();
-                    if ( reader == null ) {
+                    line = Console.ReadLine ();
+                    if ( line == null ) {
                         return ERROR_CODE;
                     }
 
@@ -102,21 +100,21 @@ namespace Narfi {
                     // byte overload above.
                     processor = new Dividing ( list, field_count, separator,
                                                remove_separators );
-                    odd_number = processor.mapping_fields_list ( reader );
+                    first_count = processor.mapping_fields_list ( line );
 
                     while ( true ) {
-                        reader = Console.ReadLine ( );
-                        if ( reader == null ) {
+                        line = Console.ReadLine ( );
+                        if ( line == null ) {
                             break;
                         }
 
                         processor    = new Dividing ( list, field_count,
                                                       separator,
                                                       remove_separators );
-                        field_number = processor.mapping_fields_list ( reader );
-                        if ( field_number != odd_number ) {
+                        current_count = processor.mapping_fields_list ( line );
+                        if ( current_count != first_count ) {
                             Console.WriteLine ( processor
-                                                .unite ( reader, LISTED ) );
+                                                .unite ( line, LISTED ) );
                         }
 
                     }
@@ -148,15 +146,15 @@ namespace Narfi {
             int  finished = 0;
             DividingEditing processor;
             FieldsList list;
-            string reader;
+            string line;
 
             try {
                 if ( field_count <= 255 ) {
                     covered_count = (byte)field_count;
 
                     while ( true ) {
-                        reader = Console.ReadLine( );
-                        if ( reader == null ) {
+                        line = Console.ReadLine( );
+                        if ( line == null ) {
                             break;
                         }
 
@@ -167,14 +165,14 @@ namespace Narfi {
                                                       covered_count,
                                                       remove_separators, ascii );
 
-                        processor.editing ( reader, field_number );
+                        processor.editing ( line, field_number );
                         Console.WriteLine ( processor
-                                            .unite ( reader, LISTED ) );
+                                            .unite ( line, LISTED ) );
                     }
                 } else {
                     while ( true ) {
-                        reader = Console.ReadLine( );
-                        if ( reader == null ) {
+                        line = Console.ReadLine( );
+                        if ( line == null ) {
                             break;
                         }
 
@@ -183,9 +181,9 @@ namespace Narfi {
                                                           separator,
                                                           remove_separators, ascii );
 
-                        processor.editing ( reader, field_number );
+                        processor.editing ( line, field_number );
                         Console.WriteLine ( processor
-                                            .unite ( reader, LISTED ) );
+                                            .unite ( line, LISTED ) );
                     }
                 }
             }
@@ -212,15 +210,15 @@ namespace Narfi {
             int  finished       = 0;
             Dividing      processor;
             FieldsList    list;
-            string reader;
+            string line;
 
             try {
                 if ( field_count <= 255 ) {
                     covered_count = (byte)field_count;
 
                     while ( true ) {
-                        reader = Console.ReadLine( );
-                        if ( reader == null ) {
+                        line = Console.ReadLine( );
+                        if ( line == null ) {
                             break;
                         }
 
@@ -231,14 +229,14 @@ namespace Narfi {
                                                       covered_count,
                                                       remove_separators );
 
-                        processor.editing ( reader, field_number );
+                        processor.editing ( line, field_number );
                         Console.WriteLine ( processor
-                                            .unite ( reader, LISTED ) );
+                                            .unite ( line, LISTED ) );
                     }
                 } else {
                     while ( true ) {
-                        reader = Console.ReadLine ( );
-                        if ( reader == null ) {
+                        line = Console.ReadLine ( );
+                        if ( line == null ) {
                             break;
                         }
 
@@ -247,9 +245,9 @@ namespace Narfi {
                                                           separator,
                                                           remove_separators );
 
-                        processor.editing ( reader, field_number );
+                        processor.editing ( line, field_number );
                         Console.WriteLine ( processor
-                                            .unite ( reader, LISTED ) );
+                                            .unite ( line, LISTED ) );
                     }
                 }
             }
@@ -273,15 +271,15 @@ namespace Narfi {
         public int standard_input_output_except_dakuten ( int field_number, bool substituted ) {
             byte covered_count;
             int  finished        = 0;
-            char japanese_j_v    = 'Þ';
-            char japanese_j_v_dy = 'ß';
+            char fall            = 'Þ';
+            char rise = 'ß';
             Dividing      processor;
             FieldsList    list;
-            string reader;
+            string line;
 
             if ( substituted ) {
-                japanese_j_v    = 'H';
-                japanese_j_v_dy = 'I';
+                fall            = 'H';
+                rise = 'I';
             }
 
             try {
@@ -289,8 +287,8 @@ namespace Narfi {
                     covered_count = (byte)field_count;
 
                     while ( true ) {
-                        reader = Console.ReadLine ( );
-                        if ( reader == null ) {
+                        line = Console.ReadLine ( );
+                        if ( line == null ) {
                             break;
                         }
 
@@ -298,16 +296,16 @@ namespace Narfi {
                         processor = new DividingExceptDakuten ( list, separator,
                                                       covered_count,
                                                       remove_separators,
-                                                      japanese_j_v, japanese_j_v_dy );
+                                                      fall, rise );
 
-                        processor.editing ( reader, field_number );
+                        processor.editing ( line, field_number );
                         Console.WriteLine ( processor
-                                            .unite ( reader, LISTED ) );
+                                            .unite ( line, LISTED ) );
                     }
                 } else {
                     while ( true ) {
-                        reader = Console.ReadLine ( );
-                        if ( reader == null ) {
+                        line = Console.ReadLine ( );
+                        if ( line == null ) {
                             break;
                         }
 
@@ -315,10 +313,10 @@ namespace Narfi {
                         processor = new DividingExceptDakuten ( list, field_count,
                                                           separator,
                                                           remove_separators,
-                                                          japanese_j_v, japanese_j_v_dy );
+                                                          fall, rise );
 
-                        processor.editing ( reader, field_number );
-                        Console.WriteLine ( processor.unite ( reader, LISTED ) );
+                        processor.editing ( line, field_number );
+                        Console.WriteLine ( processor.unite ( line, LISTED ) );
                     }
                 }
             }
@@ -345,15 +343,15 @@ namespace Narfi {
             int  finished = 0;
             Dividing      processor;
             FieldsList    list;
-            string reader;
+            string line;
 
             try {
                 if ( field_count <= 255 ) {
                     covered_count = (byte)field_count;
 
                     while ( true ) {
-                        reader = Console.ReadLine ( );
-                        if ( reader == null ) {
+                        line = Console.ReadLine ( );
+                        if ( line == null ) {
                             break;
                         }
 
@@ -362,14 +360,14 @@ namespace Narfi {
                                                       covered_count,
                                                       remove_separators );
 
-                        processor.extracting_decimal_from_field ( reader, field_number );
+                        processor.extracting_decimal_from_field ( line, field_number );
                         Console.WriteLine ( processor
-                                            .unite ( reader, LISTED ) );
+                                            .unite ( line, LISTED ) );
                     }
                 } else {
                     while ( true ) {
-                        reader = Console.ReadLine ( );
-                        if ( reader == null ) {
+                        line = Console.ReadLine ( );
+                        if ( line == null ) {
                             break;
                         }
 
@@ -378,10 +376,10 @@ namespace Narfi {
                                                           separator,
                                                           remove_separators );
 
-                        processor.extracting_decimal_from_field ( reader, field_number );
+                        processor.extracting_decimal_from_field ( line, field_number );
 
                         Console.WriteLine ( processor
-                                            .unite ( reader, LISTED ) );
+                                            .unite ( line, LISTED ) );
                     }
                 }
             }
@@ -407,15 +405,15 @@ namespace Narfi {
             int  finished = 0;
             Dividing      processor;
             FieldsList    list;
-            string reader;
+            string line;
 
             try {
                 if ( field_count <= 255 ) {
                     covered_count = (byte)field_count;
 
                     while ( true ) {
-                        reader = Console.ReadLine ( );
-                        if ( reader == null ) {
+                        line = Console.ReadLine ( );
+                        if ( line == null ) {
                             break;
                         }
 
@@ -424,14 +422,14 @@ namespace Narfi {
                                                       covered_count,
                                                       remove_separators );
 
-                        processor.extracting_integer_from_field ( reader, field_number );
+                        processor.extracting_integer_from_field ( line, field_number );
                         Console.WriteLine ( processor
-                                            .unite ( reader, LISTED ) );
+                                            .unite ( line, LISTED ) );
                     }
                 } else {
                     while ( true ) {
-                        reader = Console.ReadLine ( );
-                        if ( reader == null ) {
+                        line = Console.ReadLine ( );
+                        if ( line == null ) {
                             break;
                         }
 
@@ -440,9 +438,9 @@ namespace Narfi {
                                                           separator,
                                                           remove_separators );
 
-                        processor.extracting_integer_from_field ( reader, field_number );
+                        processor.extracting_integer_from_field ( line, field_number );
                         Console.WriteLine ( processor
-                                            .unite ( reader, LISTED ) );
+                                            .unite ( line, LISTED ) );
                     }
                 }
             }
@@ -469,7 +467,7 @@ namespace Narfi {
             int  finished = 0;
             Dividing      processor;
             FieldsList    list;
-            string reader;
+            string line;
 
             try {
                 if ( way_of_arranging ) {
@@ -477,8 +475,8 @@ namespace Narfi {
                         covered_count = (byte)field_count;
 
                         while ( true ) {
-                            reader = Console.ReadLine ( );
-                            if ( reader == null ) {
+                            line = Console.ReadLine ( );
+                            if ( line == null ) {
                                 break;
                             }
 
@@ -488,12 +486,12 @@ namespace Narfi {
                                                           remove_separators );
 
                             // Reversal ignores the pattern and never calls unite with LISTED.
-                            Console.WriteLine ( processor.reverse_unite ( reader ) );
+                            Console.WriteLine ( processor.reverse_unite ( line ) );
                         }
                     } else {
                         while ( true ) {
-                            reader = Console.ReadLine ( );
-                            if ( reader == null ) {
+                            line = Console.ReadLine ( );
+                            if ( line == null ) {
                                 break;
                             }
 
@@ -502,7 +500,7 @@ namespace Narfi {
                                                       separator,
                                                       remove_separators );
 
-                            Console.WriteLine ( processor.reverse_unite ( reader ) );
+                            Console.WriteLine ( processor.reverse_unite ( line ) );
                         }
                     }
                 }
@@ -515,8 +513,8 @@ namespace Narfi {
                         // and the pattern constructor is not needed.
                         if ( full_house ) {
                             while ( true ) {
-                                reader = Console.ReadLine ( );
-                                if ( reader == null ) {
+                                line = Console.ReadLine ( );
+                                if ( line == null ) {
                                     break;
                                 }
 
@@ -525,13 +523,13 @@ namespace Narfi {
                                                       covered_count,
                                                       remove_separators );
 
-                                Console.WriteLine ( processor.unite ( reader ) );
+                                Console.WriteLine ( processor.unite ( line ) );
 
                             }
                         } else {
                             while ( true ) {
-                                reader = Console.ReadLine ( );
-                                if ( reader == null ) {
+                                line = Console.ReadLine ( );
+                                if ( line == null ) {
                                     break;
                                 }
 
@@ -543,7 +541,7 @@ namespace Narfi {
                                                            covered_count,
                                                            remove_separators );
 
-                                Console.WriteLine ( processor.unite ( reader ) );
+                                Console.WriteLine ( processor.unite ( line ) );
 
                             }
                         }
@@ -551,8 +549,8 @@ namespace Narfi {
                         // Counts above 255 always use the pattern overload, even when full_house
                         // is true.
                         while ( true ) {
-                            reader = Console.ReadLine ( );
-                            if ( reader == null ) {
+                            line = Console.ReadLine ( );
+                            if ( line == null ) {
                                 break;
                             }
 
@@ -562,7 +560,7 @@ namespace Narfi {
                                                       separator,
                                                       remove_separators );
 
-                            Console.WriteLine ( processor.unite ( reader ) );
+                            Console.WriteLine ( processor.unite ( line ) );
 
                         }
                     }
