@@ -44,12 +44,11 @@ namespace SjisEuc
         private char punctuation(String s, int q)
         {
             char c;
-            char decimal_character = (char)',';
-            int length = s.Length;
+            char decimal_character = ',';
 
             if (q < 0)
             {
-                return (char)',';
+                return ',';
             }
 
             if (q < s.Length)
@@ -58,7 +57,7 @@ namespace SjisEuc
             }
             else
             {
-                return (char)',';
+                return ',';
             }
 
             if (c == '\\')
@@ -70,33 +69,33 @@ namespace SjisEuc
                 switch (c)
                 {
                     case 'A':
-                        return (char)'<';
+                        return '<';
 
                     case 'Í':
-                        return (char)'<';
+                        return '<';
 
                     case 'l':
-                        return (char)'|';
+                        return '|';
 
                     case 's':
-                        return (char)' ';
+                        return ' ';
 
                     case 't':
-                        return (char)'\t';
+                        return '\t';
 
                     case 'v':
-                        return (char)'>';
+                        return '>';
 
                     case 'x':
                         // After "\\x" the three characters from 'x' on, such as "x41", are looked
                         // up in hex_table.
-                        hexadecimal = s.Substring(q, 0 + 3);
+                        hexadecimal = s.Substring(q, 3);
                         int decimal_2byte = 0xFFFF & hexadecimal_to_integer(hexadecimal);
                         decimal_character = (char)decimal_2byte;
-                        return (char)decimal_character;
+                        return decimal_character;
 
                     default:
-                        return (char)',';
+                        return ',';
                 }
             }
 
@@ -111,8 +110,8 @@ namespace SjisEuc
             // The result is the position in punctuations, not the character itself; a character
             // not found gives -1, masked to 0xFFFF.
             c = (char)(0xFFFF & punctuations.IndexOf(c));
-            decimal_character = (char)c;
-            return (char)decimal_character;
+            decimal_character = c;
+            return decimal_character;
         }
 
         /// <summary>
@@ -221,11 +220,11 @@ namespace SjisEuc
         /// </summary>
         public bool acquiring()
         {
-            bool boolean = true;
+            bool result = true;
             // Code page 932 is the Windows Shift_JIS variant, so names written in Japanese are
             // read correctly.
             Encoding encoding = Encoding.GetEncoding(932);
-            int el = 0;
+            int lines = 0;
 
             try
             {
@@ -235,10 +234,10 @@ namespace SjisEuc
                 {
                     text = removeComments(text);
 
-                    el++;
+                    lines++;
                     // Line 1 is the table name, 2 the input file, 3 the output file, 4 to 10 are
                     // switches; lines after 10 are ignored.
-                    switch (el)
+                    switch (lines)
                     {
                         case 1:
                             binary_name = text;
@@ -373,14 +372,14 @@ namespace SjisEuc
             catch (IOException e)
             {
                 Error.handler(e.ToString());
-                boolean = false;
+                result = false;
             }
             catch (Exception e)
             {
                 Error.handler(e.ToString());
-                boolean = false;
+                result = false;
             }
-            return boolean;
+            return result;
         }
 
         public bool carriageReturn()

@@ -22,7 +22,7 @@ namespace SjisEuc
         /// </summary>
         private bool openClose(String fileName)
         {
-            bool boolean = true;
+            bool result = true;
             try
             {
                 Stream st = File.OpenRead(fileName);
@@ -30,15 +30,15 @@ namespace SjisEuc
             }
             catch (IOException i)
             {
-                boolean = false;
+                result = false;
                 e = i;
             }
             catch (Exception i)
             {
-                boolean = false;
+                result = false;
                 e = i;
             }
-            return boolean;
+            return result;
         }
 
         public CommandPath()

@@ -20,24 +20,24 @@ namespace SjisEuc
             bool no_searching = false;
             bool produce_binary_file = false;
             bool skip_control_characters = false;
-            bool First = true;
+            bool file_expected = true;
             bool which_table = false;
 
             Guide guide = new Guide();
-            int EXIT_CODE = 0;
+            int exit_code = 0;
 
-            String BINARY_NAME = "MS932~EUC-JP.bin";
-            String NEW_NAME = "SjisEuc.txt";
-            String TEXT = "";
+            String binary_name = "MS932~EUC-JP.bin";
+            String new_name = "SjisEuc.txt";
+            String text_name = "";
 
             String parametersText = "sete.txt";
             // The settings file is read from the working directory; its result is not checked, so
             // a missing file leaves the defaults in place.
             AcquireFromText acquireFromText = new AcquireFromText(
                 parametersText,
-                BINARY_NAME,
-                TEXT,
-                NEW_NAME,
+                binary_name,
+                text_name,
+                new_name,
                 carriage_return,
                 identical_time,
                 no_removing,
@@ -48,9 +48,9 @@ namespace SjisEuc
                 );
 
             acquireFromText.acquiring();
-            BINARY_NAME = acquireFromText.binaryName();
-            NEW_NAME = acquireFromText.newName();
-            TEXT = acquireFromText.textName();
+            binary_name = acquireFromText.binaryName();
+            new_name = acquireFromText.newName();
+            text_name = acquireFromText.textName();
             carriage_return = acquireFromText.carriageReturn();
             identical_time = acquireFromText.identicalTime();
             no_removing = acquireFromText.noRemoving();
@@ -139,31 +139,29 @@ namespace SjisEuc
                         break;
 
                     default:
-                        if (First == true)
+                        if (file_expected == true)
                         {
-                            TEXT = s;
-                            First = false;
+                            text_name = s;
+                            file_expected = false;
                         }
                         else
                         {
-                            NEW_NAME = s;
+                            new_name = s;
                         }
                         break;
                 }
             }
 
             SearchTable searchTable = new SearchTable(
-                BINARY_NAME,
+                binary_name,
                 no_searching,
                 selected_directory_has_priority,
                 which_table
                 );
 
-            // An empty TEXT, from neither the settings file nor the command line, means the data
-            // comes through standard input and output.
-            int textLength = TEXT.Length;
-
-            if (textLength == 0)
+            // An empty text_name, from neither the settings file nor the command line, means the
+            // data comes through standard input and output.
+            if (text_name.Length == 0)
             {
 
                 StandardInput standardInput = new StandardInput(
@@ -171,11 +169,11 @@ namespace SjisEuc
                     );
                 if (skip_control_characters)
                 {
-                    EXIT_CODE = standardInput.standard_input_output_skipping();
+                    exit_code = standardInput.standard_input_output_skipping();
                 }
                 else
                 {
-                    EXIT_CODE = standardInput.standard_input_output();
+                    exit_code = standardInput.standard_input_output();
                 }
             }
 
@@ -183,14 +181,14 @@ namespace SjisEuc
             {
                 Regulate regulate = new Regulate(
                     searchTable,
-                    TEXT
+                    text_name
                     );
                 // With -t the binary file is produced from the input and renamed first, before the
                 // conversion chosen below.
                 if (identical_time == true)
                 {
-                    regulate.produceBinaryFile(TEXT, false);
-                    regulate.renameBinaryFile(TEXT, no_removing);
+                    regulate.produceBinaryFile(text_name, false);
+                    regulate.renameBinaryFile(text_name, no_removing);
                 }
 
                 if (carriage_return == true)
@@ -200,24 +198,24 @@ namespace SjisEuc
                         if (skip_control_characters == true)
                         {
                             // With -b the result is written to binary.tmp and then renamed to
-                            // NEW_NAME; no_removing decides whether binary.tmp is kept.
-                            EXIT_CODE = regulate.skippingControlCharactersToProduceEUC_CRLF("binary.tmp");
+                            // new_name; no_removing decides whether binary.tmp is kept.
+                            exit_code = regulate.skippingControlCharactersToProduceEUC_CRLF("binary.tmp");
                         }
                         else
                         {
-                            EXIT_CODE = regulate.readingToProduceEUC_CRLF("binary.tmp");
+                            exit_code = regulate.readingToProduceEUC_CRLF("binary.tmp");
                         }
-                        regulate.renameBinaryFile(NEW_NAME, no_removing);
+                        regulate.renameBinaryFile(new_name, no_removing);
                     }
                     else
                     {
                         if (skip_control_characters == true)
                         {
-                            EXIT_CODE = regulate.skippingControlCharactersToProduceEUC_CRLF(NEW_NAME);
+                            exit_code = regulate.skippingControlCharactersToProduceEUC_CRLF(new_name);
                         }
                         else
                         {
-                            EXIT_CODE = regulate.readingToProduceEUC_CRLF(NEW_NAME);
+                            exit_code = regulate.readingToProduceEUC_CRLF(new_name);
                         }
                     }
                 }
@@ -228,30 +226,30 @@ namespace SjisEuc
                     {
                         if (skip_control_characters == true)
                         {
-                            EXIT_CODE = regulate.skippingControlCharactersToProduceEUC("binary.tmp");
+                            exit_code = regulate.skippingControlCharactersToProduceEUC("binary.tmp");
                         }
                         else
                         {
-                            EXIT_CODE = regulate.readingToProduceEUC("binary.tmp");
+                            exit_code = regulate.readingToProduceEUC("binary.tmp");
                         }
-                        regulate.renameBinaryFile(NEW_NAME, no_removing);
+                        regulate.renameBinaryFile(new_name, no_removing);
                     }
                     else
                     {
                         if (skip_control_characters == true)
                         {
-                            EXIT_CODE = regulate.skippingControlCharactersToProduceEUC(NEW_NAME);
+                            exit_code = regulate.skippingControlCharactersToProduceEUC(new_name);
                         }
                         else
                         {
-                            EXIT_CODE = regulate.readingToProduceEUC(NEW_NAME);
+                            exit_code = regulate.readingToProduceEUC(new_name);
                         }
                     }
                 }
             }
 
             // The exit code comes from the last conversion run; it is 0 only if nothing set it.
-            System.Environment.Exit(EXIT_CODE);
+            System.Environment.Exit(exit_code);
         }
     }
 }

@@ -68,7 +68,7 @@ namespace SjisEuc
 				record = new byte[ DOUBLE_KANJI];
 			OpenCloseFunction[] 	openClose = new OpenCloseFunction[ SEARCH_COUNT];
 
-			String	now = EMPTY;
+			String	table = EMPTY;
 			int		i;
 			Stream	input;
 			int 	record_count;
@@ -85,12 +85,12 @@ namespace SjisEuc
 			}
 			for ( i = position; i < SEARCH_COUNT; ++i)
 			{
-				now = openClose[ i]();
-				if ( now.Length > 0)
+				table = openClose[ i]();
+				if ( table.Length > 0)
 				{
 					if ( s.whichTable() == true)
 					{
-						Console.WriteLine( now + " is primarily accessible to SjisEuc.");
+						Console.WriteLine( table + " is primarily accessible to SjisEuc.");
 						// The source is reported only once; the flag is cleared after the first
 						// load.
 						s.whichTable( false);
@@ -122,7 +122,7 @@ namespace SjisEuc
 				}
 			}
 			// The path was only checked for readability; it is opened again here.
-			input = File.OpenRead( now);
+			input = File.OpenRead( table);
 			for ( record_count = 1; record_count <= RECORD_COUNT; ++record_count)
 			{
 				// A table shorter than RECORD_COUNT records is not loaded.
