@@ -16,7 +16,7 @@ internal class Program
         const bool   NO_PATH      = false;
         const bool   NOT_REMOVING = false;
 
-        bool append           = false;
+        bool list_follows     = false;
         bool no_path          = NO_PATH;
         bool selected_directory_has_priority = false;
         bool which_table      = false;
@@ -68,7 +68,7 @@ internal class Program
                 // "-f" marks the next plain argument as the substitutes list path instead of the
                 // output name.
                 case "-f":
-                    append = true;
+                    list_follows = true;
                     continue;
                 case "-d-":
                     no_path         = NO_PATH;
@@ -99,13 +99,13 @@ internal class Program
                         case "-e":
                             substitute_character 
                                         = a_line_of_codes.Substring(2, 1);
-                            append      = false;
+                            list_follows = false;
                             continue;
                         case "-k":
                         case "-s":
                             normal_character 
                                         = a_line_of_codes.Substring(2, 1);
-                            append      = false;
+                            list_follows = false;
                             continue;
                         default:
                             break;
@@ -113,10 +113,10 @@ internal class Program
                     break;
                 }
             // Any other argument is the output name, and a later one replaces an earlier one.
-            if (append)
+            if (list_follows)
                 {
                     substitutes_list = a_line_of_codes;
-                    append = false;
+                    list_follows = false;
                 }
             else
                     binary_name = a_line_of_codes;

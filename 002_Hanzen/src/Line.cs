@@ -164,7 +164,7 @@ namespace Hanzen
 					// lineContain is null here when point is past the end, and is measured as empty.
 					buffer = encoded.GetBytes( lineContain ?? EMPTY );
 					fieldLengthCount = maximumSpan( separator, buffer.Length );
-					secondCount = fieldLengthCount[ 0 ] - 1;
+					secondCount = fieldLengthCount[ 0 ] - SEPARATOR_SIZE;
 					Console.Write( "maximum separator-to-separator span of " );
 					Console.Write( secondCount );
 					Console.Write( " bytes (line-" );

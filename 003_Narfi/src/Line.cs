@@ -293,7 +293,7 @@ namespace Narfi {
           if (carriageReturn) {
             // Both branches give current + 1, so the first span includes its line ending. For
             // "ab\r\n" the span is 4, and the constructor then subtracts 2.
-            spanMaximum = current - 1 + newLineLength;
+            spanMaximum = current - SEPARATOR_SIZE + newLineLength;
           }
           else {
             spanMaximum = current + newLineLength;
@@ -351,11 +351,11 @@ namespace Narfi {
           count = count + 1;
           // The first field is measured from byte 0, so its span includes the separator, just like
           // the later spans.
-          spanMaximum = current + 1;
+          spanMaximum = current + SEPARATOR_SIZE;
           spanLast = current;
           // The scan restarts just past the first separator, so the second loop does not count it
           // twice.
-          current = spanLast + 1;
+          current = spanLast + SEPARATOR_SIZE;
           break;
         }
       }
@@ -407,7 +407,7 @@ namespace Narfi {
         fs.Read(buffer, 0, bufferSize);
         maximum = maximumSpan();
         // Converts the widest line-feed span into the byte length of the line's content.
-        newLineLength = carriageReturn ? 2 : 1;
+        newLineLength = carriageReturn ? 2 : SEPARATOR_SIZE;
         maximumLineLength = maximum - newLineLength;
         fs.Close();       // Close the file because of multiple calculation.
       }
@@ -424,7 +424,7 @@ namespace Narfi {
         Stream fs = File.OpenRead(fileName);
         fs.Read(buffer, 0, bufferSize);
         maximum = maximumSpan();
-        newLineLength = carriageReturn ? 2 : 1;
+        newLineLength = carriageReturn ? 2 : SEPARATOR_SIZE;
         maximumLineLength = maximum - newLineLength;
         fs.Close();       // Close the file because of multiple calculation.
       }
